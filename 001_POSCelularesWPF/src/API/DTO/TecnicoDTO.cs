@@ -1,0 +1,15 @@
+using MivoRio.Persistence.Common.Entities.dbo;
+using MivoRio.Persistence.Common.Enums.dbo;
+
+namespace POSCelulares_WPF.API.DTO
+{
+    /// <summary>
+    /// Technician record as received from the API; Estatus comes from the shared persistence enums.
+    /// </summary>
+    public class TecnicoDTO
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+        public Estatus Estatus { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace POSCelulares_WPF.Internal
+{
+    public enum FilterEngineAction
+    {
+        Add,
+        Remove
+    }
+}

@@ -1,0 +1,8 @@
+namespace POSCelulares_WPF.Models.Enums
+{
+    public enum DireccionInventario
+    {
+        Entrante,
+        Saliente
+    }
+}

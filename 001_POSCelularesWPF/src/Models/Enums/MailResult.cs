@@ -1,0 +1,9 @@
+namespace POSCelulares_WPF.Models.Enums
+{
+    public enum MailResult
+    {
+        OK,
+        WrongAddress,
+        EmptyAddress
+    }
+}
