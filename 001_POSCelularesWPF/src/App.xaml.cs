@@ -11,6 +11,7 @@ using POSCelulares_WPF.Services;
 using POSCelulares_WPF.UserControls;
 using POSCelulares_WPF.Windows;
 using System;
+using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
@@ -102,6 +103,13 @@ namespace POSCelulares_WPF
         }
 
         public Window CurrentActiveWindow => Current.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive);
+
+        /// <summary>
+        /// Binding sources of Pendientes.xaml: the folios and articles loaded by the main window's
+        /// Bitácora and Inventario screens, which must exist before Pendientes is created.
+        /// </summary>
+        public ObservableCollection<FolioBitacora> FoliosBitacora => Current.Windows.OfType<MainWindow>().FirstOrDefault()?.Bitacora?.ViewModel.FolioBitacoraCollection;
+        public ObservableCollection<Articulo> Articulos => Current.Windows.OfType<MainWindow>().FirstOrDefault()?.Inventario?.ViewModel.ArticulosCollection;
 
         /// <summary>
         /// A license is free only if its name contains the lowercase "gratis". The check is

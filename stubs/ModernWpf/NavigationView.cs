@@ -52,6 +52,9 @@ namespace ModernWpf.Controls
         public static readonly DependencyProperty HeaderProperty =
             DependencyProperty.Register(nameof(Header), typeof(object), typeof(NavigationView));
 
+        public static readonly DependencyProperty PaneFooterProperty =
+            DependencyProperty.Register(nameof(PaneFooter), typeof(UIElement), typeof(NavigationView));
+
         public NavigationView() => throw new PlatformNotSupportedException();
 
         public object MenuItemsSource { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -71,6 +74,8 @@ namespace ModernWpf.Controls
         public string PaneTitle { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
 
         public object Header { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
+
+        public UIElement PaneFooter { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
 
         public event TypedEventHandler<NavigationView, NavigationViewSelectionChangedEventArgs> SelectionChanged { add => throw new PlatformNotSupportedException(); remove => throw new PlatformNotSupportedException(); }
 

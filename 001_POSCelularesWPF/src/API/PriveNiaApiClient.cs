@@ -167,6 +167,25 @@ namespace POSCelulares_WPF.API
         }
 
         /// <summary>
+        /// Hides HttpClient.GetAsync(string) so that a plain GET gets the same Result and retries
+        /// as the other verbs. On success the caller owns the response and must dispose it.
+        /// </summary>
+        public new async Task<Result<HttpResponseMessage, ApiError>> GetAsync(string url)
+        {
+            var httpResponse = await _retryPolicy.ExecuteAsync(async () => await base.GetAsync(url).ConfigureAwait(false));
+
+            if (httpResponse.IsSuccessStatusCode)
+            {
+                return Result.Success<HttpResponseMessage, ApiError>(httpResponse);
+            }
+            else
+            {
+                var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                return Result.Failure<HttpResponseMessage, ApiError>(error);
+            }
+        }
+
+        /// <summary>
         /// On success the response is handed to the caller undisposed, and the caller owns it and
         /// must dispose it.
         /// </summary>

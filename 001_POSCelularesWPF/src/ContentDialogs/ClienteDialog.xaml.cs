@@ -20,7 +20,7 @@ public partial class ClienteDialog : AppContentDialog
     public ClienteDialog()
     {
         // A new customer starts with credit granted.
-        this.Cliente = new Cliente(tieneCredito: true);
+        this.Cliente = new Cliente { TieneCredito = true };
         InitializeComponent();
         DataContext = this;
     }

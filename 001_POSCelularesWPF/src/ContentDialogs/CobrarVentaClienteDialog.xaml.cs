@@ -10,7 +10,7 @@ namespace POSCelulares_WPF.ContentDialogs;
 
 public partial class CobrarVentaClienteDialog : AppContentDialog
 {
-    public ModoPago SelectedModoPago { get; set; } = ModoPago.Efectivo;
+    public ModoPago SelectedModoPago { get; set; } = ModoPago.EnEfectivo;
 
     public CobrarVentaClienteDialog(Cliente cliente, decimal totalVenta)
     {
@@ -36,11 +36,11 @@ public partial class CobrarVentaClienteDialog : AppContentDialog
         if (args.Result == ContentDialogResult.Primary)
         {
             // Each radio button's Tag holds its ModoPago. It is read only on Cobrar; otherwise
-            // SelectedModoPago stays Efectivo.
+            // SelectedModoPago stays EnEfectivo.
             RadioButton selectedRadioButton = (RadioButton)this.RadioButtonsModoPago.SelectedItem;
             this.SelectedModoPago = (ModoPago)selectedRadioButton.Tag;
 
-            if (this.SelectedModoPago == ModoPago.Saldo && !App.Current.IsLicenciaPaga)
+            if (this.SelectedModoPago == ModoPago.SaldoCliente && !App.Current.IsLicenciaPaga)
             {
                 throw new System.InvalidOperationException("FBI OPEN UP!");
             }

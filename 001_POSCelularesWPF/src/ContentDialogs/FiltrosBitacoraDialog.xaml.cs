@@ -27,8 +27,8 @@ namespace POSCelulares_WPF.ContentDialogs
             TextBoxModelo.Text = string.Empty;
             TextBoxColor.Text = string.Empty;
             TextBoxTipo.Text = string.Empty;
-            // Reset only clears the controls; the view model is changed only when Aplicar is
-            // pressed.
+            // The bound controls clear their view model values too; the status list and the
+            // filters themselves change only when Aplicar is pressed.
             ListViewEstados.UnselectAll();
 
             CheckBoxServicio.IsChecked = false;

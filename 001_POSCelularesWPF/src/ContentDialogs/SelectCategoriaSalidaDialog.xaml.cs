@@ -6,6 +6,8 @@ using ModernWpf.Controls;
 
 using POSCelulares_WPF.Models;
 
+using MivoRio.Persistence.Common.Enums.dbo;
+
 using ComboBox = System.Windows.Controls.ComboBox;
 
 namespace POSCelulares_WPF.ContentDialogs
@@ -34,7 +36,7 @@ namespace POSCelulares_WPF.ContentDialogs
             // Cancelled categories are hidden and the rest sorted by description. This runs after
             // InitializeComponent and Categorias raises no change notice, so it relies on the
             // binding reading the list later.
-            this.Categorias = [.. categoriaSalidas.Where(x => x.Estatus != EstatusRegistro.Cancelado).OrderBy(x => x.Descripcion)];
+            this.Categorias = [.. categoriaSalidas.Where(x => x.Estatus != Estatus.Cancelado).OrderBy(x => x.Descripcion)];
         }
 
         #endregion

@@ -1,4 +1,3 @@
-using Common;
 using System.Diagnostics;
 using POSCelulares_WPF.Models;
 using POSCelulares_WPF.Internal;

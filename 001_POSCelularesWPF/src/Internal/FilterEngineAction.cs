@@ -3,6 +3,7 @@ namespace POSCelulares_WPF.Internal
     public enum FilterEngineAction
     {
         Add,
+        AddOrUpdate,
         Remove
     }
 }

@@ -22,7 +22,7 @@ namespace POSCelulares_WPF.Models
         public FolioBitacora()
         {
             _validator = FolioBitacoraValidator.Instance;
-            _estatus = Estatus.SinAsignar;
+            _estatus = Estatus.PendienteDeAsignar;
             IsValidatorActive = false;
         }
 
@@ -35,11 +35,12 @@ namespace POSCelulares_WPF.Models
 
             switch (estatus)
             {
-                case Estatus.Reparado:
+                case Estatus.Listo:
+                case Estatus.ListoGarantia:
                     return "MediumSeaGreen";
                 case Estatus.Cancelado:
                     return "Tomato";
-                case Estatus.SinAsignar:
+                case Estatus.PendienteDeAsignar:
                     return "Red";
                 case Estatus.Respaldo:
                     return "Plum";
@@ -78,7 +79,7 @@ namespace POSCelulares_WPF.Models
                 SetPropertyWithoutValidation(ref _estatus, value);
                 // Setting the status to unassigned also drops the technician, keeping the status
                 // and the assignment consistent.
-                if (TecnicoId != Tecnico.SinAsignar.Id && Estatus == Estatus.SinAsignar)
+                if (TecnicoId != Tecnico.SinAsignar.Id && Estatus == Estatus.PendienteDeAsignar)
                     Tecnico = Tecnico.SinAsignar;
                 RaisePropertyChanged(nameof(Estado));
                 RaisePropertyChanged(nameof(IsPendiente));
@@ -161,11 +162,11 @@ namespace POSCelulares_WPF.Models
                     // other, but SetProperty and the equality checks stop the loop.
                     TecnicoId = _tecnico?.Id ?? Tecnico.SinAsignar.Id;
                     // Removing the technician makes the folio unassigned. Assigning one to an
-                    // unassigned folio moves it to Pendiente. Any other status is left as it is.
+                    // unassigned folio moves it to EnProceso. Any other status is left as it is.
                     if (TecnicoId == Tecnico.SinAsignar.Id)
-                        Estatus = Estatus.SinAsignar;
-                    else if (Estatus == Estatus.SinAsignar)
-                        Estatus = Estatus.Pendiente; // Else if it was unassigned and it's not unassigned anymore -> set it to normal
+                        Estatus = Estatus.PendienteDeAsignar;
+                    else if (Estatus == Estatus.PendienteDeAsignar)
+                        Estatus = Estatus.EnProceso; // Else if it was unassigned and it's not unassigned anymore -> set it to normal
                     RaisePropertyChanged(nameof(Estatus));
                     RaisePropertyChanged(nameof(IsPendiente));
                     RaisePropertyChanged(nameof(ColorEstatus));
@@ -470,7 +471,7 @@ namespace POSCelulares_WPF.Models
             // Restore the data
             Folio = _backupCopy.Folio;
             // Estatus is restored before Tecnico. The Tecnico setter can change Estatus again, for
-            // example moving an unassigned status to Pendiente.
+            // example moving an unassigned status to EnProceso.
             Estatus = _backupCopy.Estatus;
             FechaHora = _backupCopy.FechaHora;
             Tipo = _backupCopy.Tipo;

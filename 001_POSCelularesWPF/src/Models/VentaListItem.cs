@@ -1,4 +1,3 @@
-using MivoRio.Persistence.Common.Records.dbo;
 using POSCelulares_WPF.Internal;
 
 namespace POSCelulares_WPF.Models

@@ -64,7 +64,7 @@ namespace POSCelulares_WPF.Printable
         /// Printing counts as off when either the printer name or the format equals "None",
         /// compared without regard to case.
         /// </summary>
-        public static bool IsPrintingEnabled(IPrintable printable)
+        public static bool IsPrintingEnabled(this IPrintable printable)
         {
             return !printable.PrinterName.Equals(NoPrinter, StringComparison.OrdinalIgnoreCase) &&
                     !printable.Formato.Equals(NoPrinter, StringComparison.OrdinalIgnoreCase);

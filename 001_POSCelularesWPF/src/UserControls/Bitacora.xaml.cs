@@ -35,7 +35,7 @@ namespace POSCelulares_WPF.UserControls
 
         public Bitacora()
         {
-            ViewModel = App.Current.ServiceProvider.GetRequiredService<ViewModels.BitacoraViewModel>();
+            ViewModel = App.Current.ServiceProvider.GetRequiredService<BitacoraViewModel>();
             // The filters dialog shares this view model, so choices made there act on the same
             // state the grid reads. DataContext is set before InitializeComponent so the XAML
             // bindings resolve against the view model from the first load.
@@ -43,7 +43,7 @@ namespace POSCelulares_WPF.UserControls
             InitializeComponent();
         }
 
-        public ViewModels.BitacoraViewModel ViewModel { get; set; }
+        public BitacoraViewModel ViewModel { get; set; }
 
         public MainWindow MainWindow
         {

@@ -75,17 +75,18 @@ namespace POSCelulares_WPF.UserControls
         public Dictionary<PersistenceCommon.Enums.dbo.Estatus, string> FiltroEstatusItems { get; } =
             new Dictionary<PersistenceCommon.Enums.dbo.Estatus, string>()
             {
-                {PersistenceCommon.Enums.dbo.Estatus.EnRevision, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EnRevision)},
-                {PersistenceCommon.Enums.dbo.Estatus.Asignado, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.Asignado)},
-                {PersistenceCommon.Enums.dbo.Estatus.EnReparacion, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EnReparacion)},
-                {PersistenceCommon.Enums.dbo.Estatus.Terminado, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.Terminado)},
-                {PersistenceCommon.Enums.dbo.Estatus.ConSolucion, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.ConSolucion)},
-                {PersistenceCommon.Enums.dbo.Estatus.EsperandoRefaccion, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EsperandoRefaccion)},
-                {PersistenceCommon.Enums.dbo.Estatus.EsperandoRespuestaCliente, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EsperandoRespuestaCliente)},
-                {PersistenceCommon.Enums.dbo.Estatus.ServicioEnGarantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.ServicioEnGarantia)},
-                {PersistenceCommon.Enums.dbo.Estatus.ServicioEnGarantiaExterna, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.ServicioEnGarantiaExterna)},
-                {PersistenceCommon.Enums.dbo.Estatus.SinSolucion, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.SinSolucion)},
-                {PersistenceCommon.Enums.dbo.Estatus.ServicioEnaJena, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.ServicioEnaJena)}
+                {PersistenceCommon.Enums.dbo.Estatus.PendienteDeAsignar, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.PendienteDeAsignar)},
+                {PersistenceCommon.Enums.dbo.Estatus.EnProceso, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EnProceso)},
+                {PersistenceCommon.Enums.dbo.Estatus.Listo, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.Listo)},
+                {PersistenceCommon.Enums.dbo.Estatus.NoQuedo, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.NoQuedo)},
+                {PersistenceCommon.Enums.dbo.Estatus.EntregadoListo, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EntregadoListo)},
+                {PersistenceCommon.Enums.dbo.Estatus.EntregadoNoQuedo, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EntregadoNoQuedo)},
+                {PersistenceCommon.Enums.dbo.Estatus.Garantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.Garantia)},
+                {PersistenceCommon.Enums.dbo.Estatus.ListoGarantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.ListoGarantia)},
+                {PersistenceCommon.Enums.dbo.Estatus.NoQuedoGarantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.NoQuedoGarantia)},
+                {PersistenceCommon.Enums.dbo.Estatus.EntregadoListoGarantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EntregadoListoGarantia)},
+                {PersistenceCommon.Enums.dbo.Estatus.EntregadoNoQuedoGarantia, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.EntregadoNoQuedoGarantia)},
+                {PersistenceCommon.Enums.dbo.Estatus.Cancelado, EstatusExtensions.ToFriendlyBitacoraString(PersistenceCommon.Enums.dbo.Estatus.Cancelado)}
             };
 
         private FolioBitacora _nuevoFolioBitacora = new FolioBitacora
@@ -988,7 +989,7 @@ namespace POSCelulares_WPF.UserControls
                     bool? ok = _dialogMessageService.ShowInputDialog("Personalizar notificación",
                         "Describe brevemente por qué este folio se marcó como " + selectedFb.Estado,
                         out string comment,
-                        cancelText: "Omitir");
+                        cancelButtonText: "Omitir");
 
                     // A null comment, or a false result from the dialog, skips all notifications.
                     // An empty comment still sends them.
@@ -1267,9 +1268,10 @@ _Impulsado por alrolia.com_";
                 return;
             }
 
-            // A folio in Asignado or Terminado status with a price of zero needs confirmation. Any
-            // answer other than an explicit false cancels the delivery.
-            if ((selectedFb.Estatus == PersistenceCommon.Enums.dbo.Estatus.Asignado || selectedFb.Estatus == PersistenceCommon.Enums.dbo.Estatus.Terminado)
+            // A folio in EnProceso or a completed status (Listo or NoQuedo, with or without
+            // garantía) with a price of zero needs confirmation. Any answer other than an explicit
+            // false cancels the delivery.
+            if ((selectedFb.Estatus == PersistenceCommon.Enums.dbo.Estatus.EnProceso || selectedFb.Estatus.IsEstatusBitacoraCompletado())
                 && selectedFb.Precio == 0.00M)
             {
                 bool? showAjusteRapido = await _dialogMessageService
@@ -1292,7 +1294,7 @@ _Impulsado por alrolia.com_";
             // A folio already delivered, or one still being repaired, skips payment, so
             // cantidadPagada stays 0.
             if (!selectedFb.FechaEntregado.HasValue // prevent updating payment on subsequent entregar operation
-                && selectedFb.Estatus != PersistenceCommon.Enums.dbo.Estatus.EnReparacion
+                && selectedFb.Estatus != PersistenceCommon.Enums.dbo.Estatus.EnProceso
                 && total > 0.00M)
             {
                 cantidadPagada = await _dialogMessageService.ShowPaymentDialog(

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Microsoft.Extensions.DependencyInjection;
 using POSCelulares_WPF.API;
 using POSCelulares_WPF.ContentDialogs;
-using POSCelulares_WPF.Helpers;
 using POSCelulares_WPF.Interfaces;
 using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;

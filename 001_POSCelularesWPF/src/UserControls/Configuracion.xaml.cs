@@ -25,8 +25,6 @@ using POSCelulares_WPF.ContentDialogs;
 using POSCelulares_WPF.Extensions;
 using POSCelulares_WPF.Interfaces;
 using POSCelulares_WPF.Models;
-using POSCelulares_WPF.Resources;
-using POSCelulares_WPF.Resources.Templates;
 using POSCelulares_WPF.Windows;
 using ToastNotifications.Messages;
 using MivoRio.Persistence.Common.Enums.dbo;

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using ToastNotifications.Messages;
 using Key = System.Windows.Input.Key;
 using MessageBox = System.Windows.MessageBox;
 using Misc = POSCelulares_WPF.Internal.Misc;
@@ -332,7 +333,7 @@ namespace POSCelulares_WPF.UserControls
                 }, async () =>
                 {
                     //Si falla el login, comprobar que sea el administrador con otra contraseña que no esté en la BD
-                    return await MyInputDialog.VerifyAdminPasswordDialog(MainWindow);
+                    return await MyInputDialog.VerifyAdminPasswordDialog(MainWindow, false);
                 }, new Action(() =>
                 {
                     MainWindow.Notifier.ShowError("Acceso denegado: contraseña incorrecta.");

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Controls;
+using ToastNotifications.Messages;
 
 namespace POSCelulares_WPF.UserControls
 {
@@ -431,7 +432,7 @@ namespace POSCelulares_WPF.UserControls
         {
             SeleccionableNombres.Clear();
 
-            if (ArticulosCollection.Any())
+            if (NuevoArticulo != null && ArticulosCollection.Any())
             {
                 var elements = ArticulosCollection
                     .Where(x => x.Tipo.Equals(NuevoArticulo.Tipo, StringComparison.OrdinalIgnoreCase))
@@ -453,7 +454,7 @@ namespace POSCelulares_WPF.UserControls
         {
             SeleccionableMarcas.Clear();
 
-            if (ArticulosCollection.Any())
+            if (NuevoArticulo != null && ArticulosCollection.Any())
             {
                 var elements = ArticulosCollection
                     .Where(x => x.Nombre.Equals(NuevoArticulo.Nombre, StringComparison.CurrentCultureIgnoreCase)
@@ -476,7 +477,7 @@ namespace POSCelulares_WPF.UserControls
         {
             SeleccionableModelos.Clear();
 
-            if (ArticulosCollection.Any())
+            if (NuevoArticulo != null && ArticulosCollection.Any())
             {
                 var elements = ArticulosCollection
                     .Where(x => x.Nombre.Equals(NuevoArticulo.Nombre, StringComparison.CurrentCultureIgnoreCase)

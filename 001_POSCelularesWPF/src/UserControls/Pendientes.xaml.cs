@@ -10,8 +10,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using Microsoft.Extensions.DependencyInjection;
 using POSCelulares_WPF.ContentDialogs;
-using POSCelulares_WPF.Context;
-using POSCelulares_WPF.Context.Base;
 using POSCelulares_WPF.Interfaces;
 using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;

@@ -261,12 +261,14 @@ namespace POSCelulares_WPF.UserControls
 					return;
 				}
 			}
+			// The balance due is charged only on the folio's first delivery; one delivered before
+			// (for example back from garantía) is added at $0.
 			VentaListItem item = new VentaListItem
 			{
 				Nombre = fb.ServicioAndModeloCompleto,
 				Cantidad = 1,
 				ItemId = fb.Folio,
-				PrecioUnitario = ((fb.Estatus == Estatus.Entregado && !fb.FechaEntregado.HasValue) ? fb.Cobro : 0m),
+				PrecioUnitario = ((!fb.Estatus.IsEstatusBitacoraEntregado() && !fb.FechaEntregado.HasValue) ? fb.Cobro : 0m),
 				Item = fb
 			};
 			Items.Add(item);
@@ -329,7 +331,7 @@ namespace POSCelulares_WPF.UserControls
 				{
 					return Result.Failure("Error");
 				}
-				if (modoPago == ModoPago.Credito && !Enumerable.All(venta.ItemsCollection, (VentaListItem x) => x.Kind == VentaItemKind.ArticuloInventario))
+				if (modoPago == ModoPago.ACredito && !Enumerable.All(venta.ItemsCollection, (VentaListItem x) => x.Kind == VentaItemKind.ArticuloInventario))
 				{
 					await _dialogMessageService.ShowErrorDialog("Operación no permitida", "Para realizar una venta a crédito solo debe haber artículos de inventario.");
 					return Result.Failure("Error");
@@ -339,7 +341,7 @@ namespace POSCelulares_WPF.UserControls
 			}
 			// Only cash sales with a positive total ask for the amount tendered. Every other case
 			// counts as paid in full, so the change is zero.
-			if (venta.ModoPago == ModoPago.Efectivo && venta.Total > 0m)
+			if (venta.ModoPago == ModoPago.EnEfectivo && venta.Total > 0m)
 			{
 				decimal? pago = await _dialogMessageService.ShowPaymentDialog(venta.Total);
 				if (!pago.HasValue)

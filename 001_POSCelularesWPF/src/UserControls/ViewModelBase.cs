@@ -7,5 +7,8 @@ namespace POSCelulares_WPF.UserControls
 	/// </summary>
 	public abstract class ViewModelBase : BindableBase
 	{
+		public virtual string DisplayName { get; }
+
+		public virtual string Glyph { get; }
 	}
 }

@@ -142,7 +142,7 @@ public static class EstatusExtensions
     /// equality, so the order of checks does not affect the result. A null argument throws before
     /// any comparison.
     /// </summary>
-    public static Estatus ConvertFromBitacoraFriendlyString(string estatusString)
+    public static Estatus ConvertFromBitacoraFriendlyString(this string estatusString)
     {
         if (estatusString.Equals(EntregadoListo.ToFriendlyBitacoraString(),
             StringComparison.OrdinalIgnoreCase))

@@ -1,4 +1,3 @@
-using MivoRio.Persistence.Common.Entities.dbo;
 using MivoRio.Persistence.Common.Enums.dbo;
 
 namespace POSCelulares_WPF.API.DTO

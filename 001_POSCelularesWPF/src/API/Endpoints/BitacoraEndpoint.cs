@@ -140,7 +140,7 @@ namespace POSCelulares_WPF.API.Endpoints
         public async Task<string> Entregar(FolioBitacora folioBitacora, decimal cantidadPagada)
         {
             string patchUrl = string.Format("{0}/{1}/entregar?cantidad_pagada={2}", EndpointUrl, folioBitacora.Folio, cantidadPagada);
-            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync(patchUrl, null).ConfigureAwait(false);
+            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync<object>(patchUrl, null).ConfigureAwait(false);
             if (result.IsSuccess)
             {
                 FolioBitacoraDTO folioBitacoraDTO = await result.Value.Content.ReadAsAsync<FolioBitacoraDTO>().ConfigureAwait(false);
@@ -162,7 +162,7 @@ namespace POSCelulares_WPF.API.Endpoints
         public async Task<string> EntregarCredito(FolioBitacora folioBitacora)
         {
             string requestUri = string.Format("{0}/{1}/entregar-credito", EndpointUrl, folioBitacora.Folio);
-            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync(requestUri, null).ConfigureAwait(false);
+            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync<object>(requestUri, null).ConfigureAwait(false);
             if (result.IsSuccess)
             {
                 FolioBitacoraDTO folioBitacoraDTO = await result.Value.Content.ReadAsAsync<FolioBitacoraDTO>().ConfigureAwait(false);
@@ -179,7 +179,7 @@ namespace POSCelulares_WPF.API.Endpoints
         public async Task<string> EntregarSaldoCliente(FolioBitacora folioBitacora)
         {
             string requestUri = string.Format("{0}/{1}/entregar-saldo-cliente", EndpointUrl, folioBitacora.Folio);
-            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync(requestUri, null).ConfigureAwait(false);
+            Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync<object>(requestUri, null).ConfigureAwait(false);
             if (result.IsSuccess)
             {
                 FolioBitacoraDTO folioBitacoraDTO = await result.Value.Content.ReadAsAsync<FolioBitacoraDTO>().ConfigureAwait(false);
@@ -194,17 +194,17 @@ namespace POSCelulares_WPF.API.Endpoints
         }
 
         /// <summary>
-        /// The status is set to INACTIVO locally only after the server call succeeds. A failed call
+        /// The status is set to Inactivo locally only after the server call succeeds. A failed call
         /// leaves the ticket as it was.
         /// </summary>
         public async Task Eliminar(FolioBitacora folioBitacora)
         {
             string patchUrl = string.Format("{0}/{1}/desactivar", EndpointUrl, folioBitacora.Folio);
-            Result<HttpResponseMessage, ApiError> resultadoTask = await App.PriveNiaApi.PatchAsync(patchUrl, null).ConfigureAwait(false);
+            Result<HttpResponseMessage, ApiError> resultadoTask = await App.PriveNiaApi.PatchAsync<object>(patchUrl, null).ConfigureAwait(false);
             if (!resultadoTask.IsSuccess)
                 BaseEndpoint.ThrowApiException(resultadoTask);
 
-            folioBitacora.Estatus = Estatus.INACTIVO;
+            folioBitacora.Estatus = Estatus.Inactivo;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using static MivoRio.Persistence.Common.Enums.dbo;
+using MivoRio.Persistence.Common.Enums.dbo;
 
 
 namespace POSCelulares_WPF.API.Endpoints

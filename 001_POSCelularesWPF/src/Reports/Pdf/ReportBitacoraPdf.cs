@@ -1,7 +1,6 @@
 using MigraDoc.DocumentObjectModel;
 using MigraDoc.DocumentObjectModel.Shapes.Charts;
 using MigraDoc.DocumentObjectModel.Tables;
-using POSCelulares_WPF.Commands;
 using POSCelulares_WPF.Extensions;
 using POSCelulares_WPF.Interfaces;
 using POSCelulares_WPF.Models;

@@ -25,7 +25,7 @@ public class ReportEgresosPorCategoriaPdf : BaseReportPdf<ReportDataEgresosPorCa
         ReportData = new ReportDataEgresosPorCategoria();
         // The interval starts 30 days before today by default; the end date's default comes from
         // the base class.
-        AddDateIntervalParameters(initialValue: DateTime.Today.AddDays(-30));
+        AddDateIntervalParameters(fechaInicial: DateTime.Today.AddDays(-30));
     }
 
     /// <summary>

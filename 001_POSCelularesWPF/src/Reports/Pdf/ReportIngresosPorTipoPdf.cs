@@ -26,7 +26,7 @@ namespace POSCelulares_WPF.Reports.Pdf
         {
             ReportData = new ReportDataIngresosPorTipo();
 
-            AddDateIntervalParameters(fromDate: DateTime.Today.AddDays(-30));
+            AddDateIntervalParameters(fechaInicial: DateTime.Today.AddDays(-30));
         }
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace POSCelulares_WPF.Reports.Pdf
             section.AddParagraph("Detalles", "Heading2").Format.KeepWithNext = true;
 
             // Crear la tabla
-            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.Style.CellSmall);
+            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.CustomStyles.CellSmall);
             Row columnTitles = AddColumnsAndHeaders(t1);
 
             // selector decides which group each item belongs to. orderFunc only decides the order
@@ -111,7 +111,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                 row.VerticalAlignment = VerticalAlignment.Center;
 
                 // This row is the group heading, not an item row. Its text is the group key.
-                row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.Style.ColumnHeader;
+                row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.CustomStyles.ColumnHeader;
                 row.Cells[0].MergeRight = row.Cells.Count;
 
                 // Within a group, the lowest stock comes first, and ties are ordered by full name.

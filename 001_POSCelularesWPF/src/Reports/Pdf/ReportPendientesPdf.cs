@@ -125,7 +125,7 @@ namespace POSCelulares_WPF.Reports.Pdf
             section.AddParagraph($"Bitácora ({ReportData.FoliosPendientes.Count()})", "Heading2").Format.KeepWithNext = true;
 
             // Crear la tabla
-            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.Style.CellSmall);
+            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.CustomStyles.CellSmall);
             Row columnTitles = AddColumnsAndHeaders(t1);
 
             // The same converter the UI uses for dates, so dates in the PDF match the format shown
@@ -140,7 +140,7 @@ namespace POSCelulares_WPF.Reports.Pdf
 
                 // This row is the group heading. It shows the name of the staff member who
                 // received the jobs.
-                row.Cells[0].AddParagraph(group.Key.Nombre).Style = ReportHelper.Style.ColumnHeader;
+                row.Cells[0].AddParagraph(group.Key.Nombre).Style = ReportHelper.CustomStyles.ColumnHeader;
                 row.Cells[0].MergeRight = row.Cells.Count;
 
                 // Within each receiver's group, the oldest job comes first.
@@ -215,7 +215,7 @@ namespace POSCelulares_WPF.Reports.Pdf
             section.AddParagraph($"Inventario ({ReportData.ArticulosPendientes.Count()})", "Heading2").Format.KeepWithNext = true;
 
             // Crear la tabla
-            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.Style.CellSmall);
+            Table t1 = ReportHelper.CreateStandardTable(section, ReportHelper.CustomStyles.CellSmall);
             Row columnTitles = AddColumnsAndHeaders(t1);
 
             CalculateFunctions(out var selector, out var orderFunc);
@@ -226,7 +226,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                 var row = t1.AddRow();
                 row.VerticalAlignment = VerticalAlignment.Center;
 
-                row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.Style.ColumnHeader;
+                row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.CustomStyles.ColumnHeader;
                 row.Cells[0].MergeRight = row.Cells.Count;
 
                 // Within a group, the lowest stock comes first, and ties are ordered by full name.

@@ -4,7 +4,6 @@ using System.Linq;
 using MigraDoc.DocumentObjectModel;
 using MigraDoc.DocumentObjectModel.Shapes;
 using MigraDoc.DocumentObjectModel.Tables;
-using POSCelulares_WPF.Enums;
 using POSCelulares_WPF.Extensions;
 using POSCelulares_WPF.Models;
 
