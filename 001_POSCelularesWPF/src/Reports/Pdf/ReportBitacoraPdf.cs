@@ -55,8 +55,8 @@ namespace POSCelulares_WPF.Reports.Pdf
 
         public override void LoadReportData()
         {
-            // The base class loads the data first. This method then filters the loaded folios down
-            // to the chosen days.
+            // The caller fills Folios beforehand; the base call only stamps the shop name. This
+            // method then filters those folios down to the chosen days.
             base.LoadReportData();
 
             var fechaInicio = GetParameterValue<DateTime>("Fecha inicial");

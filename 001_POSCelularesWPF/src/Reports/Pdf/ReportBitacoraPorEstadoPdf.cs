@@ -74,8 +74,8 @@ namespace POSCelulares_WPF.Reports.Pdf
         /// <inheritdoc/>
         public override void LoadReportData()
         {
-            // Base loading fills ReportData.Folios first; the date filter below narrows that set
-            // and assumes it is already populated.
+            // The caller fills ReportData.Folios beforehand (the base call only stamps the shop
+            // name); the date filter below narrows that set and assumes it is already populated.
             base.LoadReportData();
 
             var fechaInicio = GetParameterValue<DateTime>("Fecha inicial");

@@ -42,8 +42,8 @@ public class ReportEgresosPorCategoriaPdf : BaseReportPdf<ReportDataEgresosPorCa
 
     public override void LoadReportData()
     {
-        // The base load must run first: it fills Salidas, which the category totals below are
-        // computed from.
+        // The caller fills Salidas beforehand, which the category totals below are computed from;
+        // the base call only stamps the shop name.
         base.LoadReportData();
 
         var fechaInicial = this.GetParameterValue<DateTime>("Fecha inicial");

@@ -40,7 +40,8 @@ public class ReportEntradasSalidasPdf : BaseReportPdf<ReportDataEntradasSalidas>
 
     public override void LoadReportData()
     {
-        // The base load fills Entradas and Salidas; they must exist before the sorting below.
+        // The caller fills Entradas and Salidas; they must exist before the sorting below. The
+        // base call only stamps the shop name.
         base.LoadReportData();
 
         var fechaInicial = this.GetParameterValue<DateTime>("Fecha inicial");

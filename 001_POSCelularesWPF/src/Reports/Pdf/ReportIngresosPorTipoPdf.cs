@@ -44,8 +44,8 @@ namespace POSCelulares_WPF.Reports.Pdf
 
         public override void LoadReportData()
         {
-            // The base load fills ReportData.Entradas, so it has to run before the filter below
-            // narrows it.
+            // The caller fills ReportData.Entradas beforehand; the base call only stamps the shop
+            // name, and the filter below narrows the entries.
             base.LoadReportData();
 
             DateTime fechaInicio = GetParameterValue<DateTime>("Fecha inicial");
@@ -99,6 +99,11 @@ namespace POSCelulares_WPF.Reports.Pdf
                     {
                         // Restar el descuento ya que los valores en la entrada no están descontados, y así el Total coincide con la suma.
                         ReportData.IngresosBitacora += detalle.PrecioUni.GetValueOrDefault() * detalle.CantArticulo.GetValueOrDefault() - descuentoPorDetalle;
+                    }
+                    else if ("venta".Equals(detalle.Tag, StringComparison.OrdinalIgnoreCase))
+                    {
+                        // Una entrada libre cobrada junto con artículos o folios en una venta.
+                        ReportData.IngresosLibre += detalle.PrecioUni.GetValueOrDefault() * detalle.CantArticulo.GetValueOrDefault() - descuentoPorDetalle;
                     }
                 }
             }

@@ -61,8 +61,8 @@ namespace POSCelulares_WPF.Reports.Pdf
 
             // Actualizar los datos del reporte con los valores de los parámetros requeridos.
             ReportData.Fecha = DateTime.Now.Date;
-            // This assignment sets the property to its own value and changes nothing; the data
-            // comes from base.LoadReportData.
+            // This assignment sets the property to its own value and changes nothing; the caller
+            // fills Inventario before loading.
             ReportData.Inventario = ReportData.Inventario;
         }
 

@@ -48,8 +48,8 @@ namespace POSCelulares_WPF.Reports.Pdf
             ReportData.Fecha = fechaInicio;
             ReportData.FechaFinal = fechaFin;
             // Compares calendar dates only, so every entry on the final day is included whatever
-            // its time. It narrows the folios that base.LoadReportData left in ReportData, so this
-            // must run after that call.
+            // its time. It narrows the folios the caller put in ReportData, so they must be set
+            // before this call.
             ReportData.Folios = ReportData.Folios.Where(x => x.FechaHora.Date >= fechaInicio.Date && x.FechaHora.Date <= fechaFin.Date).OrderBy(x => x.FechaHora);
         }
 

@@ -1,0 +1,94 @@
+using System.Collections.ObjectModel;
+using POSCelulares_WPF.Models;
+using Xunit;
+
+namespace POSCelulares.Tests;
+
+// Each case breaks one rule of a valid model; ValidateAllProperties must then report that property.
+public class ValidatorTests
+{
+    [Theory]
+    [InlineData(null)]
+    [InlineData("sin artículos")]
+    [InlineData("cantidad cero")]
+    [InlineData("sin comprobante")]
+    public void Reabastecimiento_Rules(string broken)
+    {
+        var reabastecimiento = new Reabastecimiento { IsComprobanteRequired = true, RutaComprobante = "file:///C:/factura.pdf" };
+        reabastecimiento.Detalles.Add(new ReabastecimientoDetalle { AddingQty = 3 });
+        string property = null;
+        switch (broken)
+        {
+            case "sin artículos": reabastecimiento.Detalles.Clear(); property = "Detalles"; break;
+            case "cantidad cero": reabastecimiento.Detalles[0].AddingQty = 0; property = "Detalles"; break;
+            case "sin comprobante": reabastecimiento.RutaComprobante = ""; property = "RutaComprobante"; break;
+        }
+
+        reabastecimiento.ValidateAllProperties();
+
+        AssertOnlyError(reabastecimiento.Errors, property);
+    }
+
+    [Fact]
+    public void Reabastecimiento_WithoutRequiredComprobante_AcceptsNoRuta()
+    {
+        var reabastecimiento = new Reabastecimiento { IsComprobanteRequired = false };
+        reabastecimiento.Detalles.Add(new ReabastecimientoDetalle { AddingQty = 1 });
+
+        reabastecimiento.ValidateAllProperties();
+
+        Assert.False(reabastecimiento.HasErrors);
+    }
+
+    [Theory]
+    [InlineData(null)]
+    [InlineData("Descripcion")]
+    [InlineData("Total")]
+    public void Salida_Rules(string broken)
+    {
+        var salida = new Salida
+        {
+            Descripcion = broken == "Descripcion" ? "" : "Pago de luz",
+            Total = broken == "Total" ? 0m : 350m
+        };
+
+        salida.ValidateAllProperties();
+
+        AssertOnlyError(salida.Errors, broken);
+    }
+
+    [Theory]
+    [InlineData(null)]
+    [InlineData("ItemsCollection")]
+    [InlineData("Descuento")]
+    public void Venta_Rules(string broken)
+    {
+        var items = new ObservableCollection<VentaListItem>();
+        if (broken != "ItemsCollection")
+        {
+            items.Add(new VentaListItem { Nombre = "Mica", Cantidad = 1, PrecioUnitario = 100m });
+        }
+        var venta = new Venta
+        {
+            Subtotal = 100m,
+            Descuento = broken == "Descuento" ? 150m : 20m,
+            ItemsCollection = items
+        };
+
+        venta.ValidateAllProperties();
+
+        AssertOnlyError(venta.Errors, broken);
+    }
+
+    private static void AssertOnlyError(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> errors, string property)
+    {
+        if (property == null)
+        {
+            Assert.Empty(errors);
+        }
+        else
+        {
+            Assert.Equal(new[] { property }, errors.Keys);
+        }
+    }
+}
