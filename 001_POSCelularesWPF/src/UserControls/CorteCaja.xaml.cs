@@ -188,12 +188,6 @@ public partial class CorteCaja : UserControl, IMainMenuItem, ILockable
 
     private async Task AbrirCajaAsync()
     {
-        if (ViewModel.HasAperturaDeCaja)
-        {
-            await Dialogs.ShowInformationDialog("Apertura de caja", "La caja ya se abrió hoy. Para corregirla, elimina la apertura y vuelve a hacerla.");
-            return;
-        }
-
         decimal? monto = await MyInputDialog.ShowPagoDialog(0m, "Ingresa el efectivo con el que se abre la caja.", "Apertura de caja");
         if (!monto.HasValue)
         {

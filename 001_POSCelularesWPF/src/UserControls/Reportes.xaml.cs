@@ -133,7 +133,7 @@ public partial class Reportes : UserControl, INotifyPropertyChanged, IMainMenuIt
 
     private async void ListBoxReportes_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        if (IsReabastecimientoReport && ReabastecimientosCollection.Count == 0)
+        if (ListBoxReportes.SelectedItem is ReportReabastecimientoPdf && ReabastecimientosCollection.Count == 0)
         {
             await MainWindow.DoWhileBusyAsync(async () =>
             {
