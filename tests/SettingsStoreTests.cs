@@ -38,5 +38,8 @@ public class SettingsStoreTests
         Assert.Equal("Claro", loaded.ReadString("Tema"));
         Assert.Equal("Caja 1", loaded.ReadString("Impresora"));
         Assert.True(loaded.KeyValues["Tema"].IsLocal);
+        using var rows = new SQLiteHelper.Transaction { Command = { CommandText = "SELECT COUNT(*) FROM UserSettings WHERE UsuarioId = @UsuarioId" } };
+        rows.Command.Parameters.AddWithValue("@UsuarioId", usuarioId);
+        Assert.Equal(2L, rows.Command.ExecuteScalar());
     }
 }

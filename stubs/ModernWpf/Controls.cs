@@ -82,6 +82,8 @@ namespace ModernWpf.Controls
         public object Header { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
 
         public bool IsOn { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
+
+        public event RoutedEventHandler Toggled { add => throw new PlatformNotSupportedException(); remove => throw new PlatformNotSupportedException(); }
     }
 
     [ContentProperty(nameof(Items))]

@@ -654,6 +654,12 @@ namespace POSCelulares_WPF.UserControls
             // cada instancia de Configuracion se encarga de leer los campos almacenados en la BD y 
             // mostrarlos en cada uno de los controles modificables de la UI
 
+            // The shared lists are read through MainWindow, which the host assigns after the
+            // constructor has set the DataContext, so their bindings are refreshed here.
+            NotifyPropertyChanged(nameof(UsuariosCollection));
+            NotifyPropertyChanged(nameof(TecnicosCollection));
+            NotifyPropertyChanged(nameof(CategoriasSalidaCollection));
+
             LoadColoresSettings();
             ReadImpresionSettings();
 
