@@ -124,7 +124,7 @@ public class ConfigAndClientsTests
     }
 
     [Theory]
-    [InlineData("", new[] { 1, 2, 3 })]
+    [InlineData("", new[] { 1, 2, 3, 4 })]
     [InlineData("PANTALLA", new[] { 1 })]
     [InlineData("ana", new[] { 2 })]
     [InlineData("nadie", new int[0])]
@@ -136,6 +136,7 @@ public class ConfigAndClientsTests
         viewModel.NotasCollection.Add(new Nota { Id = 1, Texto = "Pedir pantalla A10", Usuario = luis });
         viewModel.NotasCollection.Add(new Nota { Id = 2, Texto = "Cerrar temprano", Usuario = ana });
         viewModel.NotasCollection.Add(new Nota { Id = 3, Texto = "Llamar a proveedor", Usuario = luis });
+        viewModel.NotasCollection.Add(new Nota { Id = 4, Texto = "Autor dado de baja", Usuario = null });
 
         viewModel.SearchValue = search;
 

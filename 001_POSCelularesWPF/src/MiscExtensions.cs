@@ -45,10 +45,13 @@ namespace POSCelulares_WPF
             => Misc.ToBitmapSource(data);
 
         /// <summary>
-        /// The image encoded as PNG.
+        /// The image encoded as PNG; no image gives null, as when no logo is stored.
         /// </summary>
         public static byte[] ToByteArray(this BitmapSource image)
         {
+            if (image == null)
+                return null;
+
             var encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(image));
 

@@ -958,6 +958,7 @@ namespace POSCelulares_WPF.UserControls
         /// </summary>
         public void ShowTabReportes()
         {
+            _ = MainWindow.Navigate(this);
             _tabControlConfig.SelectedItem = tabReportes;
             _textBoxMailToEmails.Focus();
         }

@@ -320,9 +320,9 @@ public class NotasViewModel : ViewModelBase
     {
         // Empty or whitespace search shows every note. Otherwise a note matches when its text or
         // its author's name contains the search value, ignoring case under the current culture. A
-        // note whose Usuario was not found in Usuarios has a null Usuario here.
+        // note whose Usuario was not found in Usuarios matches by its text only.
         return SearchValue.NullOrWhitespace()
             || nota.Texto.Contains(SearchValue, StringComparison.CurrentCultureIgnoreCase)
-            || nota.Usuario.Nombre.Contains(SearchValue, StringComparison.CurrentCultureIgnoreCase);
+            || nota.Usuario?.Nombre.Contains(SearchValue, StringComparison.CurrentCultureIgnoreCase) == true;
     }
 }
