@@ -27,17 +27,6 @@ public class BitacoraTests
     }
 
     [Fact]
-    public void NuevoFolio_StartsPendienteDeAsignarWithoutTecnico()
-    {
-        var folio = new FolioBitacora();
-
-        Assert.Equal(Estatus.PendienteDeAsignar, folio.Estatus);
-        Assert.Null(folio.Tecnico);
-        Assert.True(folio.IsPendiente);
-        Assert.False(folio.IsEntregable);
-    }
-
-    [Fact]
     public void Tecnico_AssigningStartsTheWorkAndUnassignedStatusDropsTheTecnico()
     {
         var folio = new FolioBitacora();

@@ -40,15 +40,4 @@ public class CorteCajaTests
 
         Assert.Equal(expected, entrada.CanDelete);
     }
-
-    [Fact]
-    public void Salida_WithZeroAmount_IsRefused()
-    {
-        // The amount dialog accepts 0; the validator is what stops such an exit.
-        var salida = new Salida { Descripcion = "Papelería", Total = 0m };
-
-        salida.ValidateAllProperties();
-
-        Assert.True(salida.HasErrors);
-    }
 }

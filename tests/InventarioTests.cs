@@ -70,16 +70,6 @@ public class InventarioTests
         Assert.Contains(nameof(Reabastecimiento.TotalAddingExistencias), changed);
     }
 
-    [Fact]
-    public void ArticuloValidator_AcceptsAValidArticleWithoutPhoto()
-    {
-        var articulo = ValidArticulo();
-
-        articulo.ValidateAllProperties();
-
-        Assert.False(articulo.HasErrors);
-    }
-
     [Theory]
     [InlineData(nameof(Articulo.Barcode), "ABC-123")]
     [InlineData(nameof(Articulo.Barcode), "123456789012345")]

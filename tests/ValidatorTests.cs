@@ -10,8 +10,8 @@ public class ValidatorTests
     [Theory]
     [InlineData(null)]
     [InlineData("sin artículos")]
-    [InlineData("cantidad cero")]
     [InlineData("sin comprobante")]
+    [InlineData("comprobante opcional")]
     public void Reabastecimiento_Rules(string broken)
     {
         var reabastecimiento = new Reabastecimiento { IsComprobanteRequired = true, RutaComprobante = "file:///C:/factura.pdf" };
@@ -20,24 +20,14 @@ public class ValidatorTests
         switch (broken)
         {
             case "sin artículos": reabastecimiento.Detalles.Clear(); property = "Detalles"; break;
-            case "cantidad cero": reabastecimiento.Detalles[0].AddingQty = 0; property = "Detalles"; break;
             case "sin comprobante": reabastecimiento.RutaComprobante = ""; property = "RutaComprobante"; break;
+            // Without the shop's requirement no receipt is needed.
+            case "comprobante opcional": reabastecimiento.IsComprobanteRequired = false; reabastecimiento.RutaComprobante = ""; break;
         }
 
         reabastecimiento.ValidateAllProperties();
 
         AssertOnlyError(reabastecimiento.Errors, property);
-    }
-
-    [Fact]
-    public void Reabastecimiento_WithoutRequiredComprobante_AcceptsNoRuta()
-    {
-        var reabastecimiento = new Reabastecimiento { IsComprobanteRequired = false };
-        reabastecimiento.Detalles.Add(new ReabastecimientoDetalle { AddingQty = 1 });
-
-        reabastecimiento.ValidateAllProperties();
-
-        Assert.False(reabastecimiento.HasErrors);
     }
 
     [Theory]

@@ -106,10 +106,11 @@ namespace POSCelulares_WPF
 
         /// <summary>
         /// Binding sources of Pendientes.xaml: the folios and articles loaded by the main window's
-        /// Bitácora and Inventario screens, which must exist before Pendientes is created.
+        /// Bitácora and Inventario screens, which must exist before Pendientes is created. The
+        /// newest main window is the one being built: one whose loading failed at login stays listed.
         /// </summary>
-        public ObservableCollection<FolioBitacora> FoliosBitacora => Current.Windows.OfType<MainWindow>().FirstOrDefault()?.Bitacora?.ViewModel.FolioBitacoraCollection;
-        public ObservableCollection<Articulo> Articulos => Current.Windows.OfType<MainWindow>().FirstOrDefault()?.Inventario?.ViewModel.ArticulosCollection;
+        public ObservableCollection<FolioBitacora> FoliosBitacora => Current.Windows.OfType<MainWindow>().LastOrDefault()?.Bitacora?.ViewModel.FolioBitacoraCollection;
+        public ObservableCollection<Articulo> Articulos => Current.Windows.OfType<MainWindow>().LastOrDefault()?.Inventario?.ViewModel.ArticulosCollection;
 
         /// <summary>
         /// A license is free only if its name contains the lowercase "gratis". The check is

@@ -216,12 +216,16 @@ namespace POSCelulares_WPF
                 // Stored as "HH:mm", as Configuración writes it. A time already past today
                 // schedules nothing.
                 var dueTime = DateTime.ParseExact(horaEnvio, "HH:mm", CultureInfo.CurrentCulture).TimeOfDay;
-                _reportesAutomaticos = new TimedAction(dueTime, async () =>
+                _reportesAutomaticos = new TimedAction(dueTime, () =>
                 {
-                    // The timer fires on a pool thread; the Bitácora report reads the screen's
-                    // views, so it runs on the UI thread. Pendientes marshals by itself.
-                    await Dispatcher.Invoke(() => Bitacora.EnviarReporteDiarioAuto());
-                    await Pendientes.EnviarReporteGlobalAuto();
+                    // The timer fires on a pool thread; the reports read the screens' views, so
+                    // they run on the UI thread, where an error reaches the app's handler instead
+                    // of ending the process from the timer's thread.
+                    Dispatcher.BeginInvoke(new Action(async () =>
+                    {
+                        await Bitacora.EnviarReporteDiarioAuto();
+                        await Pendientes.EnviarReporteGlobalAuto();
+                    }));
                 });
             }
 

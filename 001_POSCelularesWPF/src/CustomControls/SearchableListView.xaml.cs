@@ -1,6 +1,9 @@
 using POSCelulares_WPF.Internal;
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -92,6 +95,27 @@ namespace POSCelulares_WPF.CustomControls
         {
             _searchText = sender.Text;
             _view?.Refresh();
+        }
+
+        private void AutoSuggestBoxSearch_QuerySubmitted(AutoSuggestBox sender, AutoSuggestBoxQuerySubmittedEventArgs args)
+        {
+            // Submitting picks the item with that text, ignoring case. Text that matches no item is
+            // added to the source first: the lists offer only values used before, so a new brand,
+            // model or service can be entered only here.
+            var text = args.QueryText?.Trim();
+            if (string.IsNullOrEmpty(text) || _view == null)
+                return;
+
+            var item = _view.SourceCollection.Cast<object>()
+                .FirstOrDefault(x => string.Equals(x?.ToString(), text, StringComparison.CurrentCultureIgnoreCase));
+            if (item == null && ItemsSource is ICollection<string> strings && !strings.IsReadOnly)
+            {
+                strings.Add(text);
+                item = text;
+            }
+
+            if (item != null)
+                SelectedItem = item;
         }
 
         private void ListViewItems_SelectionChanged(object sender, SelectionChangedEventArgs e)

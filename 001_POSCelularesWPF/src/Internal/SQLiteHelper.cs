@@ -96,12 +96,14 @@ SELECT Clave, TallerIdActual(), Valor FROM (
         }
 
         /// <summary>
-        /// A command that runs inside its own transaction, committed when the wrapper is disposed.
-        /// The connection takes one transaction at a time, so wrappers must not overlap.
+        /// A command that runs inside its own transaction, committed when the wrapper is disposed,
+        /// or rolled back there if an Execute failed. The connection takes one transaction at a
+        /// time, so wrappers must not overlap.
         /// </summary>
         public sealed class Transaction : IDisposable
         {
             private readonly SqliteTransaction _transaction;
+            private bool _failed;
 
             public Transaction()
             {
@@ -119,7 +121,15 @@ SELECT Clave, TallerIdActual(), Valor FROM (
 
             public int Execute()
             {
-                return Command.ExecuteNonQuery();
+                try
+                {
+                    return Command.ExecuteNonQuery();
+                }
+                catch
+                {
+                    _failed = true;
+                    throw;
+                }
             }
 
             /// <summary>
@@ -132,9 +142,18 @@ SELECT Clave, TallerIdActual(), Valor FROM (
 
             public void Dispose()
             {
-                _transaction.Commit();
-                Command.Dispose();
-                _transaction.Dispose();
+                try
+                {
+                    if (!_failed)
+                        _transaction.Commit();
+                }
+                finally
+                {
+                    // Disposing a transaction that was not committed rolls it back, which frees the
+                    // session connection for the next one.
+                    Command.Dispose();
+                    _transaction.Dispose();
+                }
             }
         }
     }
