@@ -106,6 +106,8 @@ public partial class CorteCaja : UserControl, IMainMenuItem, ILockable
 
     public void SetEntradaProperties(Entrada entrada) => ViewModel.SetEntradaProperties(entrada);
 
+    public void SetSalidaProperties(Salida salida) => ViewModel.SetSalidaProperties(salida);
+
     public Task GetCategoriasSalida() => ViewModel.GetCategoriasSalida();
 
     /// <summary>
@@ -636,7 +638,7 @@ public class CorteCajaViewModel : ViewModelBase
         }
     }
 
-    private void SetSalidaProperties(Salida salida)
+    public void SetSalidaProperties(Salida salida)
     {
         var usuario = MainWindow?.UsuariosCollection?.FirstOrDefault(x => x.Id == salida.UsuarioId);
         if (usuario != null)

@@ -350,21 +350,8 @@ public partial class Reportes : UserControl, INotifyPropertyChanged, IMainMenuIt
         var (inicio, fin) = GetIntervalo(report);
         var salidas = (await App.PriveNiaApi.Salidas.GetByDate(inicio, fin)).ToList();
 
-        // A link is only set when found, because setting the object also rewrites its id.
-        foreach (var salida in salidas)
-        {
-            var usuario = MainWindow.UsuariosCollection.FirstOrDefault(x => x.Id == salida.UsuarioId);
-            if (usuario != null)
-            {
-                salida.Usuario = usuario;
-            }
-
-            var categoria = MainWindow.CorteCaja.CategoriasSalidaCollection.FirstOrDefault(x => x.Id == salida.CategoriaId);
-            if (categoria != null)
-            {
-                salida.Categoria = categoria;
-            }
-        }
+        // Links user and category as the cash register does.
+        salidas.ForEach(MainWindow.CorteCaja.SetSalidaProperties);
 
         return salidas;
     }
