@@ -110,6 +110,16 @@ namespace POSCelulares_WPF.CustomControls
                 .FirstOrDefault(x => string.Equals(x?.ToString(), text, StringComparison.CurrentCultureIgnoreCase));
             if (item == null && ItemsSource is ICollection<string> strings && !strings.IsReadOnly)
             {
+                // The entry takes the form the bound model keeps (trimmed, upper-cased), so the
+                // list still holds the selection when the model's value is read back.
+                var binding = GetBindingExpression(SelectedItemProperty);
+                var property = binding?.ResolvedSource?.GetType().GetProperty(binding.ResolvedSourcePropertyName);
+                if (property != null)
+                {
+                    property.SetValue(binding.ResolvedSource, text);
+                    text = property.GetValue(binding.ResolvedSource) as string ?? text;
+                }
+
                 strings.Add(text);
                 item = text;
             }

@@ -230,7 +230,7 @@ public partial class CorteCaja : UserControl, IMainMenuItem, ILockable
 
     private async void DataGridEntradas_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
-        if (Misc.HitTest((DependencyObject)e.OriginalSource, typeof(DataGridRow)))
+        if (ItemsControl.ContainerFromElement((DataGrid)sender, (DependencyObject)e.OriginalSource) is DataGridRow)
         {
             await MostrarDetallesEntrada();
         }
