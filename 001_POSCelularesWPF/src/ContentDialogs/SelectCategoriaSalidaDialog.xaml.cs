@@ -33,10 +33,10 @@ namespace POSCelulares_WPF.ContentDialogs
         public SelectCategoriaSalidaDialog(IEnumerable<CategoriaSalida> categoriaSalidas)
             : this()
         {
-            // Cancelled categories are hidden and the rest sorted by description. This runs after
-            // InitializeComponent and Categorias raises no change notice, so it relies on the
-            // binding reading the list later.
-            this.Categorias = [.. categoriaSalidas.Where(x => x.Estatus != Estatus.Cancelado).OrderBy(x => x.Descripcion)];
+            // Cancelled and removed (Baja) categories are hidden and the rest sorted by
+            // description. This runs after InitializeComponent and Categorias raises no change
+            // notice, so it relies on the binding reading the list later.
+            this.Categorias = [.. categoriaSalidas.Where(x => x.Estatus != Estatus.Cancelado && x.Estatus != Estatus.Baja).OrderBy(x => x.Descripcion)];
         }
 
         #endregion

@@ -34,6 +34,9 @@ namespace POSCelulares_WPF.UserControls
             DataContext = ViewModel;
 
             InitializeComponent();
+
+            // Read on every visit (PrepareAsync runs once), so a change in Configuración applies.
+            Loaded += (s, e) => MenuItemAgregarExistencias.IsEnabled = App.Current.TallerSettings.ReadBoolean("DisableContextMenuAddStock") != true;
         }
 
         public InventarioViewModel ViewModel { get; set; }

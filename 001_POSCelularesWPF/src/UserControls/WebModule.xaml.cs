@@ -74,8 +74,10 @@ namespace POSCelulares_WPF.UserControls
 		{
 			await ViewModel.PrepareAsync();
 			ViewModel.PropertyChanged += ViewModel_PropertyChanged;
-			webView.Loaded += async delegate
+			RoutedEventHandler setup = null;
+			setup = async delegate
 			{
+				webView.Loaded -= setup;
 				// Setup waits for Loaded and uses a data folder under LOCALAPPDATA. It does not
 				// use the default folder next to the executable.
 				webView.CoreWebView2InitializationCompleted += WebView_CoreWebView2InitializationCompleted;
@@ -94,6 +96,7 @@ namespace POSCelulares_WPF.UserControls
 					await AskForWebView2Installation();
 				}
 			};
+			webView.Loaded += setup;
 		}
 
 		private async Task AskForWebView2Installation()
