@@ -92,11 +92,6 @@ namespace POSCelulares_WPF
         public Configuracion Configuracion { get; private set; }
 
         /// <summary>
-        /// The screen shown now; null until Initialize navigates to the first menu item.
-        /// </summary>
-        public IMainMenuItem CurrentItem => _currentItem;
-
-        /// <summary>
         /// Each screen keeps its own flag: a screen sets it while it has a step to go back from, and
         /// only then do Escape and the back button call its GoBack.
         /// </summary>
@@ -344,7 +339,6 @@ namespace POSCelulares_WPF
             ContentControlScreen.Content = item;
             NavigationViewMain.Header = item.DisplayName;
             NavigationViewMain.IsBackEnabled = item.CanGoBack;
-            NotifyPropertyChanged(nameof(CurrentItem));
             NotifyPropertyChanged(nameof(CanGoBack));
         }
 

@@ -168,8 +168,7 @@ namespace POSCelulares_WPF.UserControls
             {
                 try
                 {
-                    // A NullReferenceException while decoding is reported as no logo, so the Image
-                    // shows nothing.
+                    // A missing logo gives null, so the Image shows nothing.
                     return Settings.ReadBlob("LogoTaller").ToBitmapSource();
                 }
                 catch (NullReferenceException)
