@@ -1,7 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using MivoRio.Persistence.Common.Enums.dbo;
 using POSCelulares_WPF.Models;
 using POSCelulares_WPF.Reports;
+using POSCelulares_WPF.Reports.Pdf;
 using Xunit;
 
 namespace POSCelulares.Tests;
@@ -101,5 +105,39 @@ public class ReportsTests
             detalle.AddingQty = -detalle.AddingQty;
 
         Assert.Equal("ANA revirtió 2 artículos (5 existencias totales)", reabastecimiento.Descripcion);
+    }
+
+    // The pending reports choose their grouping in the private CalculateFunctions (which throws for
+    // an unknown "Agrupar por"), so it is called by name with the Pendientes screen's paths.
+    private static string Grupos<T>(BaseReport report, string agruparPor, IEnumerable<T> items, Func<T, string> id)
+    {
+        report.GetParameter("Agrupar por").Value = agruparPor;
+        var funcs = new object[2];
+        report.GetType().GetMethod("CalculateFunctions", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(report, funcs);
+        return string.Join("; ", items.OrderBy((Func<T, string>)funcs[1]).GroupBy((Func<T, string>)funcs[0])
+            .Select(g => g.Key + ": " + string.Join(",", g.Select(id))));
+    }
+
+    [Fact]
+    public void Pendientes_ReportsGroupByTheScreensPaths()
+    {
+        var ana = new Tecnico { Id = 7, Nombre = "ANA" };
+        var luis = new Tecnico { Id = 8, Nombre = "LUIS" };
+        var folios = new[]
+        {
+            new FolioBitacora { Folio = 1, Tecnico = luis, Estatus = Estatus.Listo },
+            new FolioBitacora { Folio = 2, Tecnico = ana, Estatus = Estatus.EnProceso },
+            new FolioBitacora { Folio = 3, Tecnico = luis, Estatus = Estatus.EnProceso },
+        };
+        var articulos = new[]
+        {
+            new Articulo { Nombre = "MICA", Tipo = "REFACCION" },
+            new Articulo { Nombre = "FUNDA", Tipo = "ACCESORIO" },
+            new Articulo { Nombre = "PANTALLA", Tipo = "REFACCION" },
+        };
+
+        Assert.Equal("EN PROCESO: 2,3; LISTO: 1", Grupos(new ReportPendientesBitacoraPdf(), "Estado", folios, x => x.Folio.ToString()));
+        Assert.Equal("ANA: 2; LUIS: 1,3", Grupos(new ReportPendientesBitacoraPdf(), "Tecnico.Nombre", folios, x => x.Folio.ToString()));
+        Assert.Equal("ACCESORIO: FUNDA; REFACCION: MICA,PANTALLA", Grupos(new ReportPendientesInventarioPdf(), "Tipo", articulos, x => x.Nombre));
     }
 }

@@ -1558,7 +1558,12 @@ _Impulsado por alrolia.com_";
 
         public async Task GuardarReporteIntervaloSeleccionado()
         {
-            Process.Start(await ReportHelper.ExportReportToPdfFile(GenerarReporteIntervaloSeleccionado()));
+            var path = await ReportHelper.ExportReportToPdfFile(GenerarReporteIntervaloSeleccionado());
+            // The path is null when the user cancelled the save dialog.
+            if (path != null)
+            {
+                Process.Start(path);
+            }
         }
 
         public async Task EnviarReporteIntervaloSeleccionado()

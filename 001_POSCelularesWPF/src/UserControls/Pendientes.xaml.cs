@@ -245,8 +245,13 @@ namespace POSCelulares_WPF.UserControls
                 try
                 {
                     var report = GenerarReporteActual();
-                    // The returned path is opened with the shell's default handler for the file.
-                    Process.Start(await ReportHelper.ExportReportToPdfFile(report));
+                    var path = await ReportHelper.ExportReportToPdfFile(report);
+                    // The path is null when the user cancelled the save dialog; otherwise it is
+                    // opened with the shell's default handler for the file.
+                    if (path != null)
+                    {
+                        Process.Start(path);
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -177,8 +177,8 @@ namespace POSCelulares_WPF.Reports.Pdf
             switch (parameter)
             {
                 case "Recibidos por usuario":
-                // Each case accepts both the label shown to the user and the property-path form,
-                // so either spelling selects the same grouping.
+                // Each labelled case accepts both the label shown to the user and the property-path
+                // form, so either spelling selects the same grouping.
                 case "Recibio.Nombre":
                     Func<Models.FolioBitacora, string> funcRecibio = x => x.Recibio.Nombre;
                     selector = funcRecibio;
@@ -200,6 +200,12 @@ namespace POSCelulares_WPF.Reports.Pdf
                     // The groups are ordered by these keys rather than by their labels: "Requiere
                     // pieza" (0), then "No requiere pieza" (1), then not specified (2).
                     orderFunc = x => x.RequiereRefaccion == null ? "2" : x.RequiereRefaccion == false ? "1" : "0";
+                    break;
+
+                case "Estado":
+                    Func<Models.FolioBitacora, string> funcEstado = x => x.Estado;
+                    selector = funcEstado;
+                    orderFunc = funcEstado;
                     break;
 
                 default:

@@ -155,6 +155,7 @@ namespace POSCelulares_WPF.Reports.Pdf
             var agrupararPor = GetParameterValue<string>("Agrupar por");
 
             Func<Articulo, string> groupByProveedor = x => x.Proveedor;
+            Func<Articulo, string> groupByTipo = x => x.Tipo;
             // Any item without stock falls in the "Agotados" group. Every other listed item is
             // assumed to be below its minimum.
             Func<Articulo, string> groupByNivelExistencias = x => x.HayExistencias ? "Por debajo del stock mínimo" : "Agotados";
@@ -165,6 +166,10 @@ namespace POSCelulares_WPF.Reports.Pdf
                     selector = groupByProveedor;
                     orderFunc = groupByProveedor;
 
+                    break;
+                case "Tipo":
+                    selector = groupByTipo;
+                    orderFunc = groupByTipo;
                     break;
                 // "HayExistencias" is accepted as well as the visible option, and it gives the
                 // same grouping.
