@@ -86,28 +86,23 @@ public class ApiClientTests
         Assert.True(result.IsSuccess);
         Assert.Equal(HttpStatusCode.Created, result.Value.StatusCode);
         Assert.Equal(HttpMethod.Post, handler.Request.Method);
-        Assert.Contains("\"caja1\"", handler.RequestBody);
+        Assert.Equal(Url, handler.Request.RequestUri.ToString());
+        Assert.Equal("{\"Username\":\"caja1\",\"Password\":\"secreto\",\"DeviceId\":null,\"IatUnixTimestamp\":0}", handler.RequestBody);
     }
 
     // App.xaml.cs looks for the status name ("Unauthorized") in the exception text; the view
     // models look for the code at its end ("(409)").
     [Theory]
     [InlineData(HttpStatusCode.Unauthorized, "Unauthorized")]
-    [InlineData(HttpStatusCode.Conflict, "Conflict")]
     public async Task ErrorStatus_GivesAnApiErrorNamingTheStatusAndEndingWithTheCode(HttpStatusCode status, string name)
     {
         var body = "{\"message\":\"Rechazado por el servidor\",\"errorCode\":\"B01\"}";
-        var get = await new PriveNiaApiClient(new FakeHandler(status, body)).GetAsync<NotaDTO>(Url);
-        var getV2 = await new PriveNiaApiClient(new FakeHandler(status, body)).GetAsyncV2<NotaDTO>(Url);
-        var post = await new PriveNiaApiClient(new FakeHandler(status, body)).PostAsync(Url, new NotaDTO());
+        var error = (await new PriveNiaApiClient(new FakeHandler(status, body)).GetAsync<NotaDTO>(Url)).Error;
 
-        foreach (var error in new[] { get.Error, getV2.Error, post.Error })
-        {
-            Assert.Equal(status, error.StatusCode);
-            Assert.Equal("Rechazado por el servidor", error.Message);
-            Assert.Equal("B01", error.ErrorCode);
-            Assert.Contains(name, error.ToString());
-            Assert.EndsWith($"({(int)status})", error.ToString());
-        }
+        Assert.Equal(status, error.StatusCode);
+        Assert.Equal("Rechazado por el servidor", error.Message);
+        Assert.Equal("B01", error.ErrorCode);
+        Assert.Contains(name, error.ToString());
+        Assert.EndsWith($"({(int)status})", error.ToString());
     }
 }

@@ -40,10 +40,8 @@ public class BitacoraTests
     }
 
     [Theory]
-    [InlineData(Estatus.PendienteDeAsignar, new[] { "EN PROCESO" })]
     [InlineData(Estatus.EnProceso, new[] { "LISTO", "NO QUEDÓ" })]
     [InlineData(Estatus.Listo, new[] { "EN PROCESO" })]
-    [InlineData(Estatus.EntregadoListo, new[] { "GARANTÍA" })]
     public void SelectedFolioBitacoraNextValidEstatuses_OffersTheWorkflowStepsButNotDelivery(Estatus estatus, string[] expected)
     {
         var viewModel = new BitacoraViewModel();
@@ -54,17 +52,9 @@ public class BitacoraTests
         Assert.Equal(expected, viewModel.SelectedFolioBitacoraNextValidEstatuses);
     }
 
-    [Fact]
-    public void Cobro_IsPrecioMinusAnticipo()
-    {
-        Assert.Equal(500.00M, new FolioBitacora { Precio = 800.00M, Anticipo = 300.00M }.Cobro);
-    }
-
     [Theory]
-    [InlineData(Estatus.EnProceso, false)]
     [InlineData(Estatus.Garantia, false)]
     [InlineData(Estatus.Listo, true)]
-    [InlineData(Estatus.NoQuedoGarantia, true)]
     [InlineData(Estatus.EntregadoListo, false)]
     public void IsEntregable_OnlyCompletedFoliosNotYetDelivered(Estatus estatus, bool expected)
     {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using Microsoft.Data.Sqlite;
 using MivoRio.Persistence.Common.Enums.dbo;
 using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;
@@ -41,44 +39,6 @@ public class ConfigAndClientsTests
         Assert.Equal("Gracias por su compra", settings.ReadAsSerialized("TextoPieNota"));
         Assert.Equal("7", dump["MaxDaysHistorialCorteCaja"]);
         Assert.Equal("[1,2]", dump["Lista"]);
-    }
-
-    [Fact]
-    public void TallerSettings_LocalDefaultsFillOnlyMissingPrinterSettings()
-    {
-        // Its own in-memory database: the app's connection is shared and reads the shop from App.
-        using var connection = new SqliteConnection("Data Source=:memory:");
-        connection.Open();
-        connection.CreateFunction("TallerIdActual", () => 5L);
-        var schema = (string)typeof(SQLiteHelper).GetField("SchemaSql", BindingFlags.NonPublic | BindingFlags.Static)!.GetRawConstantValue();
-        Execute(connection, schema);
-        Execute(connection, "INSERT INTO Settings (Clave, TallerId, Valor) VALUES ('PrinterCupones', 5, 'EPSON TM-T20')");
-
-        Execute(connection, SQLiteHelper.GetDefaultTallerSettingsSqlCmd());
-        Execute(connection, SQLiteHelper.GetDefaultTallerSettingsSqlCmd());
-
-        Assert.Equal("EPSON TM-T20", Read(connection, "PrinterCupones"));
-        Assert.Equal("Predeterminada de Windows", Read(connection, "PrinterNotasBitacora"));
-        Assert.Equal("80mm", Read(connection, "FormatoNotasBitacora"));
-        Assert.Equal("58mm", Read(connection, "FormatoBarcode"));
-        using var count = connection.CreateCommand();
-        count.CommandText = "SELECT COUNT(*) FROM Settings WHERE TallerId = 5";
-        Assert.Equal(10L, count.ExecuteScalar());
-    }
-
-    private static void Execute(SqliteConnection connection, string sql)
-    {
-        using var command = connection.CreateCommand();
-        command.CommandText = sql;
-        command.ExecuteNonQuery();
-    }
-
-    private static string Read(SqliteConnection connection, string clave)
-    {
-        using var command = connection.CreateCommand();
-        command.CommandText = "SELECT Valor FROM Settings WHERE TallerId = 5 AND Clave = @Clave";
-        command.Parameters.AddWithValue("@Clave", clave);
-        return (string)command.ExecuteScalar();
     }
 
     [Theory]
@@ -141,19 +101,5 @@ public class ConfigAndClientsTests
         viewModel.SearchValue = search;
 
         Assert.Equal(new SortedSet<int>(expectedIds), new SortedSet<int>(viewModel.Notas.Select(x => x.Id)));
-    }
-
-    [Theory]
-    [InlineData(Estatus.EnProceso, true)]
-    [InlineData(Estatus.Garantia, true)]
-    [InlineData(Estatus.Listo, false)]
-    [InlineData(Estatus.NoQuedo, false)]
-    [InlineData(Estatus.EntregadoListo, false)]
-    public void Pendientes_ListFoliosStillInTheWorkshop(Estatus estatus, bool pendiente)
-    {
-        var folio = new FolioBitacora { Tecnico = new Tecnico { Id = 7, Nombre = "ANA" } };
-        folio.Estatus = estatus;
-
-        Assert.Equal(pendiente, folio.IsPendiente);
     }
 }

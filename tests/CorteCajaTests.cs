@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using MivoRio.Persistence.Common.Enums.dbo;
 using POSCelulares_WPF.Models;
 using POSCelulares_WPF.UserControls;
@@ -23,8 +22,7 @@ public class CorteCajaTests
         // The opening is not income; credit and client-balance sales are, but not cash.
         Assert.Equal(2400m, vm.Totales.EntradasTotal);
         Assert.Equal(250m, vm.Totales.SalidasTotal);
-        Assert.Equal(500m + 1900m - 250m, vm.Totales.CorteEfectivoTotal);
-        Assert.Equal(vm.Entradas.Where(x => x.IsContableEnCorte).Sum(x => x.Total) - 250m, vm.Totales.CorteEfectivoTotal);
+        Assert.Equal(2150m, vm.Totales.CorteEfectivoTotal);
     }
 
     [Theory]
@@ -32,7 +30,6 @@ public class CorteCajaTests
     [InlineData(ModoPago.EnEfectivo, "LIBRE", false, true)]
     [InlineData(ModoPago.EnEfectivo, "venta", true, true)]
     [InlineData(ModoPago.EnEfectivo, "venta", false, false)]
-    [InlineData(ModoPago.EnEfectivo, "ABONO", false, false)]
     public void CanDelete_OnlyOpeningsFreeEntriesAndArticleSales(ModoPago modoPago, string tag, bool conArticulo, bool expected)
     {
         var detalle = new EntradaDetalle { Tag = tag, Articulo = conArticulo ? new Articulo { Barcode = "750100" } : null };

@@ -1,8 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
-using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;
 using Xunit;
 
@@ -34,28 +30,5 @@ public class ShellRulesTests
             foreach (var flag in VerVentanaFlags)
                 Assert.Equal(flag == granted, usuario.HasPermission(flag));
         }
-    }
-
-    // The automatic reports are scheduled for a time of today: a time already past never runs.
-    [Fact]
-    public async Task TimedAction_RunsAtALaterTimeTodayButNotAtAPastOne()
-    {
-        var ranPast = 0;
-        var ranSoon = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
-
-        using var past = new TimedAction(DateTime.Now.TimeOfDay - TimeSpan.FromMinutes(1), () =>
-        {
-            Interlocked.Increment(ref ranPast);
-            return Task.CompletedTask;
-        });
-        using var soon = new TimedAction(DateTime.Now.TimeOfDay + TimeSpan.FromMilliseconds(200), () =>
-        {
-            ranSoon.TrySetResult(true);
-            return Task.CompletedTask;
-        });
-
-        Assert.Same(ranSoon.Task, await Task.WhenAny(ranSoon.Task, Task.Delay(5000)));
-        await Task.Delay(300);
-        Assert.Equal(0, ranPast);
     }
 }

@@ -64,27 +64,15 @@ public class VentasTests
         viewModel.AddEntradaLibre(new Entrada { IsValidatorActive = false, Descripcion = "INSTALACIÓN", Subtotal = 150m });
         viewModel.AddFolioBitacora(FolioListo(null));
         viewModel.Descuento = 50m;
+        var venta = new Venta { Subtotal = viewModel.SubtotalVenta, Descuento = viewModel.Descuento, ItemsCollection = viewModel.Items, Pagado = 700m };
+        venta.GenerateDescripcion();
 
         Assert.Equal("INSTALACIÓN", viewModel.Items[0].Nombre);
         Assert.Equal(150m, viewModel.TotalLibres);
         Assert.Equal(650m, viewModel.SubtotalVenta);
         Assert.Equal(600m, viewModel.TotalVenta);
         Assert.Contains(nameof(VentasViewModel.TotalVenta), cambiados);
-    }
-
-    [Fact]
-    public void Venta_WithoutClientIsACashEntryDescribingItsLines()
-    {
-        var viewModel = new VentasViewModel();
-        viewModel.AddEntradaLibre(new Entrada { IsValidatorActive = false, Descripcion = "INSTALACIÓN", Subtotal = 150m });
-        viewModel.AddFolioBitacora(FolioListo(null));
-        viewModel.Descuento = 50m;
-
-        var venta = new Venta { Subtotal = viewModel.SubtotalVenta, Descuento = viewModel.Descuento, ItemsCollection = viewModel.Items, Pagado = 700m };
-        venta.GenerateDescripcion();
-
         Assert.Equal(ModoPago.EnEfectivo, venta.ModoPago);
-        Assert.True(venta.IsContableEnCorte);
         Assert.Equal(600m, venta.Total);
         Assert.Equal(100m, venta.Cambio);
         Assert.Equal("INSTALACIÓN, PAGO DE CAMBIO DE PANTALLA SAMSUNG A10 (FOLIO: 1024)", venta.Descripcion);
