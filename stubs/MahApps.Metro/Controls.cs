@@ -20,9 +20,6 @@ namespace MahApps.Metro.Controls
 
     public abstract class TimePickerBase : Control
     {
-        public static readonly DependencyProperty SelectedDateTimeProperty =
-            DependencyProperty.Register(nameof(SelectedDateTime), typeof(DateTime?), typeof(TimePickerBase));
-
         protected TimePickerBase() => throw new PlatformNotSupportedException();
 
         public DateTime? SelectedDateTime { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

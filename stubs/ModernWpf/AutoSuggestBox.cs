@@ -2,32 +2,17 @@
 // written from the app's callers. The app never runs on this platform.
 
 using System;
-using System.Windows;
 using System.Windows.Controls;
 
 namespace ModernWpf.Controls
 {
     public enum AutoSuggestionBoxTextChangeReason
     {
-        UserInput = 0,
-        ProgrammaticChange = 1,
-        SuggestionChosen = 2
+        UserInput = 0
     }
 
     public class AutoSuggestBox : ItemsControl
     {
-        public static readonly DependencyProperty TextProperty =
-            DependencyProperty.Register(nameof(Text), typeof(string), typeof(AutoSuggestBox));
-
-        public static readonly DependencyProperty PlaceholderTextProperty =
-            DependencyProperty.Register(nameof(PlaceholderText), typeof(string), typeof(AutoSuggestBox));
-
-        public static readonly DependencyProperty IsSuggestionListOpenProperty =
-            DependencyProperty.Register(nameof(IsSuggestionListOpen), typeof(bool), typeof(AutoSuggestBox));
-
-        public static readonly DependencyProperty QueryIconProperty =
-            DependencyProperty.Register(nameof(QueryIcon), typeof(IconElement), typeof(AutoSuggestBox));
-
         public AutoSuggestBox() => throw new PlatformNotSupportedException();
 
         public string Text { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

@@ -3,7 +3,6 @@
 
 using System;
 using System.Collections.ObjectModel;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
@@ -13,22 +12,16 @@ namespace ModernWpf.Controls
 {
     public interface ICommandBarElement
     {
-        bool IsCompact { get; set; }
     }
 
     public enum CommandBarDefaultLabelPosition
     {
-        Bottom = 0,
-        Right = 1,
-        Collapsed = 2
+        Right = 1
     }
 
     [ContentProperty(nameof(PrimaryCommands))]
     public class CommandBar : Control
     {
-        public static readonly DependencyProperty DefaultLabelPositionProperty =
-            DependencyProperty.Register(nameof(DefaultLabelPosition), typeof(CommandBarDefaultLabelPosition), typeof(CommandBar));
-
         public CommandBar() => throw new PlatformNotSupportedException();
 
         public ObservableCollection<ICommandBarElement> PrimaryCommands => throw new PlatformNotSupportedException();
@@ -38,18 +31,6 @@ namespace ModernWpf.Controls
 
     public class AppBarButton : Button, ICommandBarElement
     {
-        public static readonly DependencyProperty FlyoutProperty =
-            DependencyProperty.Register(nameof(Flyout), typeof(FlyoutBase), typeof(AppBarButton));
-
-        public static readonly DependencyProperty IconProperty =
-            DependencyProperty.Register(nameof(Icon), typeof(IconElement), typeof(AppBarButton));
-
-        public static readonly DependencyProperty LabelProperty =
-            DependencyProperty.Register(nameof(Label), typeof(string), typeof(AppBarButton));
-
-        public static readonly DependencyProperty IsCompactProperty =
-            DependencyProperty.Register(nameof(IsCompact), typeof(bool), typeof(AppBarButton));
-
         public AppBarButton() => throw new PlatformNotSupportedException();
 
         public FlyoutBase Flyout { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -57,27 +38,14 @@ namespace ModernWpf.Controls
         public IconElement Icon { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
 
         public string Label { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
-
-        public bool IsCompact { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
     }
 
     public class AppBarToggleButton : ToggleButton, ICommandBarElement
     {
-        public static readonly DependencyProperty IconProperty =
-            DependencyProperty.Register(nameof(Icon), typeof(IconElement), typeof(AppBarToggleButton));
-
-        public static readonly DependencyProperty LabelProperty =
-            DependencyProperty.Register(nameof(Label), typeof(string), typeof(AppBarToggleButton));
-
-        public static readonly DependencyProperty IsCompactProperty =
-            DependencyProperty.Register(nameof(IsCompact), typeof(bool), typeof(AppBarToggleButton));
-
         public AppBarToggleButton() => throw new PlatformNotSupportedException();
 
         public IconElement Icon { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
 
         public string Label { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
-
-        public bool IsCompact { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
     }
 }

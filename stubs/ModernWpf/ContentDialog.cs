@@ -17,29 +17,12 @@ namespace ModernWpf.Controls
 
     public enum ContentDialogButton
     {
-        None = 0,
         Primary = 1,
-        Secondary = 2,
         Close = 3
     }
 
     public class ContentDialog : ContentControl
     {
-        public static readonly DependencyProperty TitleProperty =
-            DependencyProperty.Register(nameof(Title), typeof(object), typeof(ContentDialog));
-
-        public static readonly DependencyProperty PrimaryButtonTextProperty =
-            DependencyProperty.Register(nameof(PrimaryButtonText), typeof(string), typeof(ContentDialog));
-
-        public static readonly DependencyProperty SecondaryButtonTextProperty =
-            DependencyProperty.Register(nameof(SecondaryButtonText), typeof(string), typeof(ContentDialog));
-
-        public static readonly DependencyProperty CloseButtonTextProperty =
-            DependencyProperty.Register(nameof(CloseButtonText), typeof(string), typeof(ContentDialog));
-
-        public static readonly DependencyProperty DefaultButtonProperty =
-            DependencyProperty.Register(nameof(DefaultButton), typeof(ContentDialogButton), typeof(ContentDialog));
-
         public ContentDialog() => throw new PlatformNotSupportedException();
 
         public object Title { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

@@ -17,12 +17,6 @@ namespace ModernWpf.Controls
 
     public class SimpleStackPanel : Panel
     {
-        public static readonly DependencyProperty SpacingProperty =
-            DependencyProperty.Register(nameof(Spacing), typeof(double), typeof(SimpleStackPanel));
-
-        public static readonly DependencyProperty OrientationProperty =
-            DependencyProperty.Register(nameof(Orientation), typeof(Orientation), typeof(SimpleStackPanel));
-
         public SimpleStackPanel() => throw new PlatformNotSupportedException();
 
         public double Spacing { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -46,17 +40,8 @@ namespace ModernWpf.Controls
 
     public class NumberBox : Control
     {
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register(nameof(Header), typeof(object), typeof(NumberBox));
-
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.Register(nameof(Value), typeof(double), typeof(NumberBox));
-
-        public static readonly DependencyProperty MinimumProperty =
-            DependencyProperty.Register(nameof(Minimum), typeof(double), typeof(NumberBox));
-
-        public static readonly DependencyProperty SpinButtonPlacementModeProperty =
-            DependencyProperty.Register(nameof(SpinButtonPlacementMode), typeof(NumberBoxSpinButtonPlacementMode), typeof(NumberBox));
 
         public NumberBox() => throw new PlatformNotSupportedException();
 
@@ -71,12 +56,6 @@ namespace ModernWpf.Controls
 
     public class ToggleSwitch : Control
     {
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register(nameof(Header), typeof(object), typeof(ToggleSwitch));
-
-        public static readonly DependencyProperty IsOnProperty =
-            DependencyProperty.Register(nameof(IsOn), typeof(bool), typeof(ToggleSwitch));
-
         public ToggleSwitch() => throw new PlatformNotSupportedException();
 
         public object Header { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -89,18 +68,6 @@ namespace ModernWpf.Controls
     [ContentProperty(nameof(Items))]
     public class RadioButtons : Control
     {
-        public static readonly DependencyProperty ItemsProperty =
-            DependencyProperty.Register(nameof(Items), typeof(IList), typeof(RadioButtons));
-
-        public static readonly DependencyProperty SelectedIndexProperty =
-            DependencyProperty.Register(nameof(SelectedIndex), typeof(int), typeof(RadioButtons));
-
-        public static readonly DependencyProperty SelectedItemProperty =
-            DependencyProperty.Register(nameof(SelectedItem), typeof(object), typeof(RadioButtons));
-
-        public static readonly DependencyProperty HeaderProperty =
-            DependencyProperty.Register(nameof(Header), typeof(object), typeof(RadioButtons));
-
         public RadioButtons() => throw new PlatformNotSupportedException();
 
         public IList Items => throw new PlatformNotSupportedException();
@@ -115,9 +82,6 @@ namespace ModernWpf.Controls
     [ContentProperty(nameof(Content))]
     public class Flyout : FlyoutBase
     {
-        public static readonly DependencyProperty ContentProperty =
-            DependencyProperty.Register(nameof(Content), typeof(UIElement), typeof(Flyout));
-
         public Flyout() => throw new PlatformNotSupportedException();
 
         public UIElement Content { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -133,9 +97,6 @@ namespace ModernWpf.Controls
 
     public class DropDownButton : Button
     {
-        public static readonly DependencyProperty FlyoutProperty =
-            DependencyProperty.Register(nameof(Flyout), typeof(FlyoutBase), typeof(DropDownButton));
-
         public DropDownButton() => throw new PlatformNotSupportedException();
 
         public FlyoutBase Flyout { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -146,21 +107,13 @@ namespace ModernWpf.Controls
         public HyperlinkButton() => throw new PlatformNotSupportedException();
     }
 
-    public class ListViewBase : ListBox
-    {
-        protected ListViewBase() => throw new PlatformNotSupportedException();
-    }
-
-    public class ListView : ListViewBase
+    public class ListView : ListBox
     {
         public ListView() => throw new PlatformNotSupportedException();
     }
 
     public class ProgressBar : RangeBase
     {
-        public static readonly DependencyProperty IsIndeterminateProperty =
-            DependencyProperty.Register(nameof(IsIndeterminate), typeof(bool), typeof(ProgressBar));
-
         public ProgressBar() => throw new PlatformNotSupportedException();
 
         public bool IsIndeterminate { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -168,9 +121,6 @@ namespace ModernWpf.Controls
 
     public class ProgressRing : Control
     {
-        public static readonly DependencyProperty IsActiveProperty =
-            DependencyProperty.Register(nameof(IsActive), typeof(bool), typeof(ProgressRing));
-
         public ProgressRing() => throw new PlatformNotSupportedException();
 
         public bool IsActive { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

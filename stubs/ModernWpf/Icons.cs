@@ -4,7 +4,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using System.Windows.Documents;
 using System.Windows.Media;
 
 namespace ModernWpf.Controls
@@ -25,16 +24,8 @@ namespace ModernWpf.Controls
         AddFriend = 57826
     }
 
-    public class IconElementConverter : TypeConverter
-    {
-    }
-
-    [TypeConverter(typeof(IconElementConverter))]
     public abstract class IconElement : FrameworkElement
     {
-        public static readonly DependencyProperty ForegroundProperty =
-            TextElement.ForegroundProperty.AddOwner(typeof(IconElement));
-
         internal IconElement()
         {
         }
@@ -44,12 +35,6 @@ namespace ModernWpf.Controls
 
     public class FontIcon : IconElement
     {
-        public static readonly DependencyProperty GlyphProperty =
-            DependencyProperty.Register(nameof(Glyph), typeof(string), typeof(FontIcon));
-
-        public static readonly DependencyProperty FontSizeProperty =
-            DependencyProperty.Register(nameof(FontSize), typeof(double), typeof(FontIcon));
-
         public FontIcon() => throw new PlatformNotSupportedException();
 
         public string Glyph { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -60,9 +45,6 @@ namespace ModernWpf.Controls
 
     public sealed class SymbolIcon : IconElement
     {
-        public static readonly DependencyProperty SymbolProperty =
-            DependencyProperty.Register(nameof(Symbol), typeof(Symbol), typeof(SymbolIcon));
-
         public SymbolIcon() => throw new PlatformNotSupportedException();
 
         public Symbol Symbol { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

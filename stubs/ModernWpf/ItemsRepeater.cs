@@ -11,15 +11,6 @@ namespace ModernWpf.Controls
     [ContentProperty(nameof(ItemTemplate))]
     public class ItemsRepeater : Panel
     {
-        public static readonly DependencyProperty ItemsSourceProperty =
-            DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(ItemsRepeater));
-
-        public static readonly DependencyProperty ItemTemplateProperty =
-            DependencyProperty.Register(nameof(ItemTemplate), typeof(object), typeof(ItemsRepeater));
-
-        public static readonly DependencyProperty LayoutProperty =
-            DependencyProperty.Register(nameof(Layout), typeof(Layout), typeof(ItemsRepeater));
-
         public ItemsRepeater() => throw new PlatformNotSupportedException();
 
         public object ItemsSource { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -34,32 +25,13 @@ namespace ModernWpf.Controls
         protected Layout() => throw new PlatformNotSupportedException();
     }
 
-    public class VirtualizingLayout : Layout
-    {
-        protected VirtualizingLayout() => throw new PlatformNotSupportedException();
-    }
-
     public enum UniformGridLayoutItemsStretch
     {
-        None = 0,
-        Fill = 1,
-        Uniform = 2
+        Fill = 1
     }
 
-    public class UniformGridLayout : VirtualizingLayout
+    public class UniformGridLayout : Layout
     {
-        public static readonly DependencyProperty ItemsStretchProperty =
-            DependencyProperty.Register(nameof(ItemsStretch), typeof(UniformGridLayoutItemsStretch), typeof(UniformGridLayout));
-
-        public static readonly DependencyProperty MinColumnSpacingProperty =
-            DependencyProperty.Register(nameof(MinColumnSpacing), typeof(double), typeof(UniformGridLayout));
-
-        public static readonly DependencyProperty MinRowSpacingProperty =
-            DependencyProperty.Register(nameof(MinRowSpacing), typeof(double), typeof(UniformGridLayout));
-
-        public static readonly DependencyProperty MinItemWidthProperty =
-            DependencyProperty.Register(nameof(MinItemWidth), typeof(double), typeof(UniformGridLayout));
-
         public UniformGridLayout() => throw new PlatformNotSupportedException();
 
         public UniformGridLayoutItemsStretch ItemsStretch { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

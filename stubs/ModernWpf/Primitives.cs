@@ -12,43 +12,22 @@ namespace ModernWpf.Controls.Primitives
         public static readonly DependencyProperty HeaderProperty =
             DependencyProperty.RegisterAttached("Header", typeof(object), typeof(ControlHelper));
 
-        public static object GetHeader(Control control) => throw new PlatformNotSupportedException();
-
         public static void SetHeader(Control control, object value) => throw new PlatformNotSupportedException();
     }
 
     public static class WindowHelper
     {
-        public static readonly DependencyProperty UseModernWindowStyleProperty =
-            DependencyProperty.RegisterAttached("UseModernWindowStyle", typeof(bool), typeof(WindowHelper));
-
-        public static bool GetUseModernWindowStyle(Window window) => throw new PlatformNotSupportedException();
-
         public static void SetUseModernWindowStyle(Window window, bool value) => throw new PlatformNotSupportedException();
     }
 
     public enum FlyoutPlacementMode
     {
         Top = 0,
-        Bottom = 1,
-        Left = 2,
-        Right = 3,
-        Full = 4,
-        TopEdgeAlignedLeft = 5,
-        TopEdgeAlignedRight = 6,
-        BottomEdgeAlignedLeft = 7,
-        BottomEdgeAlignedRight = 8,
-        LeftEdgeAlignedTop = 9,
-        LeftEdgeAlignedBottom = 10,
-        RightEdgeAlignedTop = 11,
-        RightEdgeAlignedBottom = 12
+        Bottom = 1
     }
 
     public abstract class FlyoutBase : DependencyObject
     {
-        public static readonly DependencyProperty PlacementProperty =
-            DependencyProperty.Register(nameof(Placement), typeof(FlyoutPlacementMode), typeof(FlyoutBase));
-
         protected FlyoutBase()
         {
         }

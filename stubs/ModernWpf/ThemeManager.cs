@@ -17,12 +17,6 @@ namespace ModernWpf
 
     public class ThemeManager : DependencyObject
     {
-        public static readonly DependencyProperty ApplicationThemeProperty =
-            DependencyProperty.Register(nameof(ApplicationTheme), typeof(ApplicationTheme?), typeof(ThemeManager));
-
-        public static readonly DependencyProperty AccentColorProperty =
-            DependencyProperty.Register(nameof(AccentColor), typeof(Color?), typeof(ThemeManager));
-
         public static ThemeManager Current => throw new PlatformNotSupportedException();
 
         public ApplicationTheme? ApplicationTheme { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }

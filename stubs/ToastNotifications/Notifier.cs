@@ -35,7 +35,7 @@ namespace ToastNotifications.Position
         public WindowPositionProvider(Window parentWindow, Corner corner, double offsetX, double offsetY) => throw new PlatformNotSupportedException();
     }
 
-    public enum Corner { TopRight, TopLeft, BottomRight, BottomLeft, BottomCenter, TopCenter }
+    public enum Corner { BottomRight = 2 }
 }
 
 namespace ToastNotifications.Lifetime

@@ -13,9 +13,6 @@ namespace Xceed.Wpf.Toolkit
 {
     public class ColorCanvas : Control
     {
-        public static readonly RoutedEvent SelectedColorChangedEvent = EventManager.RegisterRoutedEvent(
-            "SelectedColorChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<Color?>), typeof(ColorCanvas));
-
         public Color? SelectedColor { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
         public string HexadecimalString { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
         public bool UsingAlphaChannel { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
@@ -24,6 +21,5 @@ namespace Xceed.Wpf.Toolkit
 
     public class MaskedTextBox : TextBox
     {
-        public string Mask { get => throw new PlatformNotSupportedException(); set => throw new PlatformNotSupportedException(); }
     }
 }
