@@ -2,6 +2,7 @@ using ClosedXML.Excel;
 using Microsoft.Win32;
 using MigraDoc.DocumentObjectModel;
 using MigraDoc.DocumentObjectModel.Tables;
+using POSCelulares_WPF.ContentDialogs;
 using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;
 using POSCelulares_WPF.Models.Enums;
@@ -84,6 +85,28 @@ namespace POSCelulares_WPF.Reports
             await report.Export(reportPath);
 
             return reportPath;
+        }
+
+        /// <summary>
+        /// Tells the user how sending a report went. With no configured address, the Reportes tab
+        /// of Configuración is opened so the user can add one.
+        /// </summary>
+        public static async Task ShowMailResultAsync(MailResult result, MainWindow mainWindow)
+        {
+            var dialog = new MessageDialog();
+            switch (result)
+            {
+                case MailResult.OK:
+                    await dialog.ShowSuccess("Reporte enviado", "Si no ve el mensaje, por favor revise su bandeja de correo no deseado.");
+                    break;
+                case MailResult.EmptyAddress:
+                    await dialog.ShowError("Error", "No hay ninguna dirección de correo electrónico configurada para recibir reportes.");
+                    mainWindow.Configuracion.ShowTabReportes();
+                    break;
+                case MailResult.WrongAddress:
+                    await dialog.ShowError("No se pudo enviar", "Comprueba que las direcciones email configuradas sean correctas.");
+                    break;
+            }
         }
 
         /// <summary>

@@ -267,25 +267,7 @@ namespace POSCelulares_WPF.UserControls
             {
                 try
                 {
-                    var result = await EnviarReporteGlobalPorEmail();
-                    var dialog = new MessageDialog();
-                    switch (result)
-                    {
-                        case MailResult.OK:
-                            await dialog.ShowSuccess("Reporte enviado", "Si no ve el mensaje, por favor revise su bandeja de correo no deseado.");
-                            break;
-                        case MailResult.EmptyAddress:
-                            await dialog.ShowError("Error", "No hay ninguna dirección de correo electrónico configurada para recibir reportes.");
-                            MainWindow.Configuracion.ShowTabReportes();
-                            // With no configured address, the Reportes tab is opened so the user
-                            // can add one.
-                            return;
-                        case MailResult.WrongAddress:
-                            await dialog.ShowError("No se pudo enviar", "Comprueba que las direcciones email configuradas sean correctas.");
-                            break;
-                        default:
-                            break;
-                    }
+                    await ReportHelper.ShowMailResultAsync(await EnviarReporteGlobalPorEmail(), MainWindow);
                 }
                 catch (Exception ex)
                 {

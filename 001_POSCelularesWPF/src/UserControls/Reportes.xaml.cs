@@ -2,7 +2,6 @@ using POSCelulares_WPF.ContentDialogs;
 using POSCelulares_WPF.Interfaces;
 using POSCelulares_WPF.Internal;
 using POSCelulares_WPF.Models;
-using POSCelulares_WPF.Models.Enums;
 using POSCelulares_WPF.Reports;
 using POSCelulares_WPF.Reports.Pdf;
 using POSCelulares_WPF.Windows;
@@ -215,21 +214,7 @@ public partial class Reportes : UserControl, INotifyPropertyChanged, IMainMenuIt
                 await LoadReportData(report);
 
                 var emailsString = App.Current.TallerSettings.ReadString("MailReportsTo");
-                var result = await ReportHelper.SendReportToEmailAsync(report, emailsString);
-                var dialog = new MessageDialog();
-                switch (result)
-                {
-                    case MailResult.OK:
-                        await dialog.ShowSuccess("Reporte enviado", "Si no ve el mensaje, por favor revise su bandeja de correo no deseado.");
-                        break;
-                    case MailResult.EmptyAddress:
-                        await dialog.ShowError("Error", "No hay ninguna dirección de correo electrónico configurada para recibir reportes.");
-                        MainWindow.Configuracion.ShowTabReportes();
-                        break;
-                    case MailResult.WrongAddress:
-                        await dialog.ShowError("No se pudo enviar", "Comprueba que las direcciones email configuradas sean correctas.");
-                        break;
-                }
+                await ReportHelper.ShowMailResultAsync(await ReportHelper.SendReportToEmailAsync(report, emailsString), MainWindow);
             }
             catch (Exception ex)
             {
