@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using POSCelulares_WPF.API;
+using MivoRio.POSCelulares.Common.DTO;
 using POSCelulares_WPF.API.DTO;
 using Velopack;
 using Velopack.Locators;
@@ -104,5 +105,28 @@ public class ApiClientTests
         Assert.Equal("B01", error.ErrorCode);
         Assert.Contains(name, error.ToString());
         Assert.EndsWith($"({(int)status})", error.ToString());
+    }
+
+    // The shared interfaces show the DTO lists as lists of the interface type: reads and
+    // additions through them must reach the DTO's own list.
+    [Fact]
+    public void EntradaDetalles_ThroughTheInterface_AreTheDtoLines()
+    {
+        var entrada = new EntradaDTO { Detalles = new List<EntradaDetalleDTO> { new EntradaDetalleDTO { Id = 1 } } };
+        IEntradaDTO view = entrada;
+
+        Assert.Equal(1, Assert.Single(view.Detalles).Id);
+        view.Detalles.Add(new EntradaDetalleDTO { Id = 2 });
+        Assert.Equal(2, entrada.Detalles.Count);
+    }
+
+    [Fact]
+    public async Task TallerCollections_ThroughTheInterface_AreTheDeserializedLists()
+    {
+        var handler = new FakeHandler(HttpStatusCode.OK, "{\"usuarios\":[{\"id\":\"u1\",\"nombre\":\"Ana\"}],\"tecnicos\":[{\"id\":3,\"nombre\":\"Luis\"}]}");
+        ITallerCollectionsDTO collections = (await new PriveNiaApiClient(handler).GetAsync<TallerCollectionsDTO>(Url)).Value;
+
+        Assert.Equal("Ana", Assert.Single(collections.Usuarios).Nombre);
+        Assert.Equal("Luis", Assert.Single(collections.Tecnicos).Nombre);
     }
 }

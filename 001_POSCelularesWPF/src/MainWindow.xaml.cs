@@ -385,7 +385,7 @@ namespace POSCelulares_WPF
             }
             catch (ApiException ex)
             {
-                // The only error the endpoint reports: the current password is wrong.
+                // A wrong current password, or the server's error for any other failure.
                 Notifier.ShowError(ex.Message);
             }
         }

@@ -181,13 +181,14 @@ namespace POSCelulares_WPF.API
             else
             {
                 var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                httpResponse.Dispose();
                 return Result.Failure<HttpResponseMessage, ApiError>(error);
             }
         }
 
         /// <summary>
         /// On success the response is handed to the caller undisposed, and the caller owns it and
-        /// must dispose it.
+        /// must dispose it. On failure it is disposed here once the error is read.
         /// </summary>
         public async Task<Result<HttpResponseMessage, ApiError>> PostAsync<T>(string url, T dto)
         {
@@ -200,6 +201,7 @@ namespace POSCelulares_WPF.API
             else
             {
                 var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                httpResponse.Dispose();
                 return Result.Failure<HttpResponseMessage, ApiError>(error);
             }
         }
@@ -248,6 +250,7 @@ namespace POSCelulares_WPF.API
             else
             {
                 var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                httpResponse.Dispose();
                 return Result.Failure<HttpResponseMessage, ApiError>(error);
             }
         }
@@ -263,6 +266,7 @@ namespace POSCelulares_WPF.API
             else
             {
                 var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                httpResponse.Dispose();
                 return Result.Failure<HttpResponseMessage, ApiError>(error);
             }
         }
@@ -278,6 +282,7 @@ namespace POSCelulares_WPF.API
             else
             {
                 var error = await ApiError.CreateFromHttpResponse(httpResponse).ConfigureAwait(false);
+                httpResponse.Dispose();
                 return Result.Failure<HttpResponseMessage, ApiError>(error);
             }
         }

@@ -180,11 +180,10 @@ namespace POSCelulares_WPF.API.DTO
         public bool IsPrivate { get; set; }
         
         /// <summary>
-        /// Explicit interface view of Detalles. The cast works only if the runtime list also
-        /// implements IList of the interface type; a List&lt;EntradaDetalleDTO&gt; does not, so
-        /// this cast throws InvalidCastException when used.
+        /// Explicit interface view of Detalles: a live view over the same list, so lines read,
+        /// added or removed through the interface are those of Detalles. Null while Detalles is null.
         /// </summary>
-        IList<MivoRio.POSCelulares.Common.DTO.IEntradaDetalleDTO> MivoRio.POSCelulares.Common.DTO.IEntradaDTO.Detalles => (IList<MivoRio.POSCelulares.Common.DTO.IEntradaDetalleDTO>)Detalles;
+        IList<MivoRio.POSCelulares.Common.DTO.IEntradaDetalleDTO> MivoRio.POSCelulares.Common.DTO.IEntradaDTO.Detalles => InterfaceListView<MivoRio.POSCelulares.Common.DTO.IEntradaDetalleDTO, EntradaDetalleDTO>.Of(Detalles);
     }
 
     public class EtiquetaDTO : MivoRio.POSCelulares.Common.DTO.IEtiquetaDTO
@@ -370,23 +369,47 @@ namespace POSCelulares_WPF.API.DTO
         public IList<TecnicoDTO>? Tecnicos { get; set; }
 
         /// <summary>
-        /// Same cast pattern as EntradaDTO.Detalles: a plain List&lt;UsuarioDTO&gt; is not an IList
-        /// of the interface, so reading through the interface throws when the list is not null.
+        /// Same live view as EntradaDTO.Detalles: the interface reads and edits the Usuarios list
+        /// itself, and yields null when Usuarios is null.
         /// </summary>
         IList<MivoRio.POSCelulares.Common.DTO.IUsuarioDTO>
-            MivoRio.POSCelulares.Common.DTO.ITallerCollectionsDTO.Usuarios => (IList<MivoRio.POSCelulares.Common.DTO.IUsuarioDTO>)Usuarios;
+            MivoRio.POSCelulares.Common.DTO.ITallerCollectionsDTO.Usuarios => InterfaceListView<MivoRio.POSCelulares.Common.DTO.IUsuarioDTO, UsuarioDTO>.Of(Usuarios);
 
         /// <summary>
-        /// Same as Usuarios: reading Tecnicos through the interface throws InvalidCastException for
-        /// a List&lt;TecnicoDTO&gt;, and yields null when Tecnicos is null.
+        /// Same as Usuarios: a live view over the Tecnicos list, and null when Tecnicos is null.
         /// </summary>
         IList<MivoRio.POSCelulares.Common.DTO.ITecnicoDTO>
-            MivoRio.POSCelulares.Common.DTO.ITallerCollectionsDTO.Tecnicos => (IList<MivoRio.POSCelulares.Common.DTO.ITecnicoDTO>)Tecnicos;
+            MivoRio.POSCelulares.Common.DTO.ITallerCollectionsDTO.Tecnicos => InterfaceListView<MivoRio.POSCelulares.Common.DTO.ITecnicoDTO, TecnicoDTO>.Of(Tecnicos);
     }
 
     public class TallerSettingDTO : MivoRio.POSCelulares.Common.DTO.ITallerSettingDTO
     {
         public string Clave { get; set; }
         public string Valor { get; set; }
+    }
+
+    /// <summary>
+    /// A list of DTOs seen as a list of their interface. A cast cannot do this, because a
+    /// List&lt;T&gt; is not an IList of T's interface; this view reads and edits the DTO's own list.
+    /// </summary>
+    internal sealed class InterfaceListView<TInterface, T> : IList<TInterface> where T : TInterface
+    {
+        private readonly IList<T> _list;
+        private InterfaceListView(IList<T> list) => _list = list;
+        public static IList<TInterface> Of(IList<T> list) => list == null ? null : new InterfaceListView<TInterface, T>(list);
+
+        public TInterface this[int index] { get => _list[index]; set => _list[index] = (T)value; }
+        public int Count => _list.Count;
+        public bool IsReadOnly => _list.IsReadOnly;
+        public void Add(TInterface item) => _list.Add((T)item);
+        public void Clear() => _list.Clear();
+        public bool Contains(TInterface item) => IndexOf(item) >= 0;
+        public void CopyTo(TInterface[] array, int arrayIndex) { foreach (var item in _list) array[arrayIndex++] = item; }
+        public IEnumerator<TInterface> GetEnumerator() { foreach (var item in _list) yield return item; }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        public int IndexOf(TInterface item) => item is T t ? _list.IndexOf(t) : item == null ? _list.IndexOf(default) : -1;
+        public void Insert(int index, TInterface item) => _list.Insert(index, (T)item);
+        public bool Remove(TInterface item) { var index = IndexOf(item); if (index >= 0) _list.RemoveAt(index); return index >= 0; }
+        public void RemoveAt(int index) => _list.RemoveAt(index);
     }
 }

@@ -111,13 +111,14 @@ namespace POSCelulares_WPF.API.Endpoints
             var dto = new ChangeCredentialsDTO { Username = username, Password = currentPassword, NewPassword = newPassword };
             var result = await App.PriveNiaApi.PostAsync(EndpointUrl + "/change-password", dto).ConfigureAwait(false);
 
-            // Only a 401 throws. Other failures return silently, the same as success.
+            // A 401 means a wrong current password; any other failure throws the server's error.
             if (result.IsFailure)
             {
                 if (result.Error.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     throw new ApiException("La contraseña actual no es correcta.");
                 }
+                throw new ApiException(result.Error.ToString());
             }
         }
     }

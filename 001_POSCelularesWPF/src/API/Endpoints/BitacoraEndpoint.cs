@@ -4,6 +4,7 @@ using POSCelulares_WPF.API.DTO;
 using POSCelulares_WPF.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -61,15 +62,14 @@ namespace POSCelulares_WPF.API.Endpoints
         }
 
         /// <summary>
-        /// The "o" round-trip format keeps the offset. For example, 2:30 pm at -06:00 is sent as
-        /// ...T14:30:00.0000000-06:00.
+        /// The "o" round-trip format keeps the offset. For example, 2:30 pm at -06:00 is
+        /// ...T14:30:00.0000000-06:00, sent URL-escaped.
         /// </summary>
         public async Task<IEnumerable<FolioBitacora>> GetBetweenDates(DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            // The "+" in a positive offset is not escaped here. If it is not escaped, a server
-            // that decodes the query string may read it as a space.
-            string qsp1 = string.Format("start_date={0:o}", startDate);
-            string qsp2 = string.Format("end_date={0:o}", endDate);
+            // The dates are escaped so the "+" of a positive offset is not read as a space.
+            string qsp1 = "start_date=" + Uri.EscapeDataString(startDate.ToString("o"));
+            string qsp2 = "end_date=" + Uri.EscapeDataString(endDate.ToString("o"));
 
             Result<IEnumerable<FolioBitacoraDTO>, ApiError> resultado = await App.PriveNiaApi.GetAsync<IEnumerable<FolioBitacoraDTO>>(EndpointUrl + "?" + qsp1 + "&" + qsp2).ConfigureAwait(false);
             if (resultado.IsSuccess)
@@ -133,13 +133,12 @@ namespace POSCelulares_WPF.API.Endpoints
         }
 
         /// <summary>
-        /// The paid amount goes in the query string through string.Format with the current culture.
-        /// A culture that uses a comma as the decimal separator would send 150,50 instead of
-        /// 150.50.
+        /// The paid amount goes in the query string formatted with the invariant culture, so it is
+        /// always sent as 150.50, whatever the machine's decimal separator.
         /// </summary>
         public async Task<string> Entregar(FolioBitacora folioBitacora, decimal cantidadPagada)
         {
-            string patchUrl = string.Format("{0}/{1}/entregar?cantidad_pagada={2}", EndpointUrl, folioBitacora.Folio, cantidadPagada);
+            string patchUrl = string.Format(CultureInfo.InvariantCulture, "{0}/{1}/entregar?cantidad_pagada={2}", EndpointUrl, folioBitacora.Folio, cantidadPagada);
             Result<HttpResponseMessage, ApiError> result = await App.PriveNiaApi.PatchAsync<object>(patchUrl, null).ConfigureAwait(false);
             if (result.IsSuccess)
             {
