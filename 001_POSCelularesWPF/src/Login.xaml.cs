@@ -179,8 +179,9 @@ namespace POSCelulares_WPF {
                 }
 
                 CurrentUser = loginResult.Value;
-                // Keys are written one by one. An existing key is overwritten, and a setting with
-                // no value is stored as null.
+                // The dictionary is static, so the previous user's keys are cleared first. Keys are
+                // then written one by one, and a setting with no value is stored as null.
+                CurrentUserSettings.Clear();
                 foreach (var val in CurrentUser.UserSettings.KeyValues) {
                     CurrentUserSettings[val.Key] = val.Value?.Value;
                 }
@@ -209,6 +210,9 @@ namespace POSCelulares_WPF {
             } catch (System.Net.Http.HttpRequestException ex) {
                 DisplayConnectionError(ex);
             } catch (ApiException ex) {
+                DisplayConnectionError(ex);
+            } catch (TaskCanceledException ex) {
+                // HttpClient reports a request timeout as a cancelled task.
                 DisplayConnectionError(ex);
             }
         }

@@ -34,6 +34,9 @@ public partial class ClienteDialog : AppContentDialog
         _isEditMode = true;
         this.Cliente = cliente;
         this.Cliente.BeginEdit();
+        // DataContext is set again so the bindings read the customer passed in.
+        DataContext = null;
+        DataContext = this;
         this.Title = "Editar cliente";
         // The duration choice shows only while no benefit period has started, so an existing
         // period is never re-chosen here.

@@ -338,9 +338,10 @@ namespace POSCelulares_WPF.ContentDialogs
             // a label.
             int folio = await App.PriveNiaApi.Etiquetas.GetCurrentFolio();
 
-            PrintPreviewDialog preview = new PrintPreviewDialog()
+            using EtiquetaCustom document = new EtiquetaCustom(Etiqueta, folio);
+            using PrintPreviewDialog preview = new PrintPreviewDialog()
             {
-                Document = new EtiquetaCustom(Etiqueta, folio),
+                Document = document,
                 UseAntiAlias = true,
             };
             preview.ShowDialog();

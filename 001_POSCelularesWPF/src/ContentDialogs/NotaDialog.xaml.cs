@@ -89,6 +89,7 @@ namespace POSCelulares_WPF.ContentDialogs
         {
             _isInEdit = true;
             Nota = nota;
+            NotifyPropertyChanged(nameof(Nota));
             // BeginEdit runs before showing so that Closing can roll back with CancelEdit when the
             // dialog ends by any button other than Primary.
             Nota.BeginEdit();

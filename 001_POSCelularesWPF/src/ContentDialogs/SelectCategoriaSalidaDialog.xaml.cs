@@ -35,8 +35,10 @@ namespace POSCelulares_WPF.ContentDialogs
         {
             // Cancelled and removed (Baja) categories are hidden and the rest sorted by
             // description. This runs after InitializeComponent and Categorias raises no change
-            // notice, so it relies on the binding reading the list later.
+            // notice, so DataContext is set again for the binding to read this list.
             this.Categorias = [.. categoriaSalidas.Where(x => x.Estatus != Estatus.Cancelado && x.Estatus != Estatus.Baja).OrderBy(x => x.Descripcion)];
+            this.DataContext = null;
+            this.DataContext = this;
         }
 
         #endregion

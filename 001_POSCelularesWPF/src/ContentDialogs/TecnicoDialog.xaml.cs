@@ -60,6 +60,8 @@ public partial class TecnicoDialog : AppContentDialog, INotifyPropertyChanged
         _isEditMode = true;
 
         Tecnico = tecnico;
+        // Raised so the bindings leave the blank technician and read the one passed in.
+        NotifyPropertyChanged(nameof(Tecnico));
         // BeginEdit runs before showing, because the bindings write every keystroke straight into
         // this object.
         Tecnico.BeginEdit();

@@ -57,6 +57,7 @@ public partial class UserDialog : AppContentDialog, INotifyPropertyChanged
         _isEditMode = true;
 
         Usuario = usuario;
+        NotifyPropertyChanged(nameof(Usuario));
         Usuario.BeginEdit();
 
         // The edit path never reads or checks a password, so both password boxes are taken out of

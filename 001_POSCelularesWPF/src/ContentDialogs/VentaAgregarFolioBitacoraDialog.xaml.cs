@@ -114,7 +114,8 @@ namespace POSCelulares_WPF.ContentDialogs {
             }
         }
         private FolioBitacora SelectFolioBitacora(int folio) {
-            return Folios.FirstOrDefault(x => x.Folio == folio);
+            // Tickets can share a folio, so a deliverable one is preferred over the first match.
+            return Folios.Where(x => x.Folio == folio).OrderByDescending(x => x.IsEntregable).FirstOrDefault();
         }
         private void AutoSuggestBoxScan_TextChanged(AutoSuggestBox sender, AutoSuggestBoxTextChangedEventArgs args) {
             if (args.Reason == AutoSuggestionBoxTextChangeReason.UserInput) {
