@@ -80,6 +80,25 @@ public class BitacoraTests
         Anticipo = 300.00M,
     };
 
+    [Theory]
+    [InlineData(nameof(FolioBitacora.TelCliente2), "5511112222", "5599998888")]
+    [InlineData(nameof(FolioBitacora.NotasInternas), "Cliente frecuente", "Cobrar doble")]
+    [InlineData(nameof(FolioBitacora.ComprobanteIngresoUrl), "https://example.com/in.pdf", "https://example.com/otro.pdf")]
+    [InlineData(nameof(FolioBitacora.ComprobanteEgresoUrl), "https://example.com/eg.pdf", "https://example.com/otro.pdf")]
+    [InlineData(nameof(FolioBitacora.ComprobanteFirmadoUrl), "https://example.com/fi.pdf", "https://example.com/otro.pdf")]
+    public void CancelEdit_RestoresTheEditedField(string property, string before, string edited)
+    {
+        var folio = ValidFolio();
+        var prop = typeof(FolioBitacora).GetProperty(property)!;
+        prop.SetValue(folio, before);
+
+        folio.BeginEdit();
+        prop.SetValue(folio, edited);
+        folio.CancelEdit();
+
+        Assert.Equal(before, prop.GetValue(folio));
+    }
+
     public static TheoryData<string, Action<FolioBitacora>, string> InvalidFolios => new()
     {
         { "Tipo", f => f.Tipo = "", "El tipo no puede estar vacío." },

@@ -33,12 +33,14 @@ public class ConfigAndClientsTests
         settings.WriteNew("TextoPieNota", "Gracias por su compra");
         settings.WriteNew("MaxDaysHistorialCorteCaja", 7);
         settings.WriteNew("Lista", new List<int> { 1, 2 });
+        settings.WriteNew(TallerSettings.LogoTaller, new byte[] { 1, 2, 3 });
 
         var dump = settings.Dump();
 
         Assert.Equal("Gracias por su compra", settings.ReadAsSerialized("TextoPieNota"));
         Assert.Equal("7", dump["MaxDaysHistorialCorteCaja"]);
         Assert.Equal("[1,2]", dump["Lista"]);
+        Assert.Equal("AQID", dump[TallerSettings.LogoTaller]);
     }
 
     [Theory]

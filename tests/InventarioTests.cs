@@ -50,6 +50,36 @@ public class InventarioTests
         Assert.Equal("FUNDA SAMSUNG A10 (NEGRO)", articulo.NombreCompleto);
     }
 
+    [Theory]
+    [InlineData(false, "No se han verificado las existencias")]
+    [InlineData(true, "Última vez verificado hoy por Ana")]
+    public void LastExistenciasCheckMessage_NamesTheUserOnlyWhenItIsLoaded(bool usuarioCargado, string expected)
+    {
+        var articulo = ValidArticulo();
+        articulo.LastExistenciasCheck = DateTime.Today;
+        articulo.LastExistenciasCheckedById = "u1";
+        if (usuarioCargado)
+        {
+            articulo.LastExistenciasCheckedBy = new Usuario { Id = "u1", Nombre = "Ana" };
+        }
+
+        Assert.StartsWith(expected, articulo.LastExistenciasCheckMessage);
+    }
+
+    [Theory]
+    [InlineData("ABC123", "CARGADOR")]
+    [InlineData("XYZ789", "funda")]
+    public void EqualArticulos_AreFoundInHashedCollections(string barcode, string nombre)
+    {
+        var otro = ValidArticulo();
+        otro.Id = 2;
+        otro.Barcode = barcode;
+        otro.Nombre = nombre;
+
+        Assert.True(otro.Equals(ValidArticulo()));
+        Assert.Contains(otro, new HashSet<Articulo> { ValidArticulo() });
+    }
+
     [Fact]
     public void Reabastecimiento_TotalsFollowTheDetailLinesAndTheirQuantities()
     {

@@ -13,15 +13,18 @@ public class SettingsStoreTests
     private static void Call(UserSettings settings, string method)
         => typeof(UserSettings).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(settings, null);
 
-    [Fact]
-    public void UserSettings_LocalValuesSurviveInTheSqliteStore()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void UserSettings_LocalValuesSurviveInTheSqliteStore(bool conUsuario)
     {
         // The database goes to LocalApplicationData, which an existing XDG_DATA_HOME moves on Linux.
         var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N"))).FullName;
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", folder);
         SQLiteHelper.OpenConnection();
 
-        var usuarioId = Guid.NewGuid().ToString();
+        // Settings made without a user id are kept under the empty id that the load queries.
+        var usuarioId = conUsuario ? Guid.NewGuid().ToString() : null;
         var saved = new UserSettings(usuarioId);
         saved.WriteNew("Tema", "Oscuro", true);
         saved.WriteNew("Impresora", "Caja 1", true);
@@ -39,7 +42,7 @@ public class SettingsStoreTests
         Assert.Equal("Caja 1", loaded.ReadString("Impresora"));
         Assert.True(loaded.KeyValues["Tema"].IsLocal);
         using var rows = new SQLiteHelper.Transaction { Command = { CommandText = "SELECT COUNT(*) FROM UserSettings WHERE UsuarioId = @UsuarioId" } };
-        rows.Command.Parameters.AddWithValue("@UsuarioId", usuarioId);
+        rows.Command.Parameters.AddWithValue("@UsuarioId", usuarioId ?? "");
         Assert.Equal(2L, rows.Command.ExecuteScalar());
     }
 }

@@ -4,7 +4,8 @@ using Xunit;
 
 namespace POSCelulares.Tests;
 
-// Each case breaks one rule of a valid model; ValidateAllProperties must then report that property.
+// Each case breaks one rule of a valid model; ValidateAllProperties must then report that property,
+// and ValidateProperty must leave the errors of the other properties in place.
 public class ValidatorTests
 {
     [Theory]
@@ -68,6 +69,18 @@ public class ValidatorTests
         venta.ValidateAllProperties();
 
         AssertOnlyError(venta.Errors, broken);
+    }
+
+    [Fact]
+    public void ValidateProperty_KeepsTheErrorsOfTheOtherProperties()
+    {
+        var salida = new Salida { Descripcion = "", Total = 0m };
+        salida.ValidateAllProperties();
+
+        salida.Total = 350m;
+        salida.ValidateProperty(nameof(Salida.Total));
+
+        AssertOnlyError(salida.Errors, nameof(Salida.Descripcion));
     }
 
     private static void AssertOnlyError(System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> errors, string property)

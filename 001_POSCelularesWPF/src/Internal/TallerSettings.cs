@@ -154,12 +154,14 @@ namespace POSCelulares_WPF.Internal
         }
 
         /// <summary>
-        /// Strings, ints, bools, byte arrays and null go through ToString. Everything else, such as
-        /// the coupon list, is stored as JSON.
+        /// Byte arrays, such as the logo, are sent as Base64. Strings, ints, bools and null go
+        /// through ToString. Everything else, such as the coupon list, is stored as JSON.
         /// </summary>
         private static string? SerializeValue(object? value)
         {
-            if (value is byte[] or int or bool or string or null)
+            if (value is byte[] bytes)
+                return Convert.ToBase64String(bytes);
+            if (value is int or bool or string or null)
                 return value?.ToString();
             else
                 return JsonConvert.SerializeObject(value);
@@ -196,8 +198,8 @@ namespace POSCelulares_WPF.Internal
         }
 
         /// <summary>
-        /// Local settings are saved first. A SQLite failure does not stop the upload, because
-        /// SaveLocalConfig swallows SqliteException.
+        /// Local settings are saved first. A SQLite failure is rolled back and rethrown by
+        /// SaveLocalConfig, so the upload does not run and the caller sees the failure.
         /// </summary>
         public async Task Save()
         {
@@ -226,6 +228,7 @@ namespace POSCelulares_WPF.Internal
             catch (SqliteException)
             {
                 transaction.Rollback();
+                throw;
             }
         }
         /// <summary>

@@ -114,7 +114,8 @@ namespace POSCelulares_WPF.Internal
                 transaction.Command.CommandText =
                     @"INSERT OR REPLACE INTO UserSettings(Clave, UsuarioId, Valor) VALUES(@Clave, @UsuarioId, @Valor)";
                 transaction.Command.Parameters.AddWithValue("@Clave", keyValue.Key);
-                transaction.Command.Parameters.AddWithValue("@UsuarioId", UsuarioId);
+                // Saved under the same empty-string id that the load queries when UsuarioId is null.
+                transaction.Command.Parameters.AddWithValue("@UsuarioId", UsuarioId ?? string.Empty);
                 transaction.Command.Parameters.AddWithValue("@Valor", keyValue.Value.Value ?? (object)DBNull.Value);
                 // The same command is reused for every row. ResetCommand clears it so that each
                 // row's parameters are not added on top of the previous row's.

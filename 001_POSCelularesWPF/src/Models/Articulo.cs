@@ -391,9 +391,9 @@ namespace POSCelulares_WPF.Models
         {
             get
             {
-                // The message needs both a date and a user Id; with either one missing, the
-                // fallback text is shown.
-                if (LastExistenciasCheck.HasValue && !LastExistenciasCheckedById.NullOrWhitespace())
+                // The message needs both a date and the loaded user object; with either one
+                // missing, the fallback text is shown.
+                if (LastExistenciasCheck.HasValue && LastExistenciasCheckedBy != null)
                 {
                     return
                         $"Última vez verificado {LastExistenciasCheck.Value.DaysDifferenceString(DateTime.Today)} por {LastExistenciasCheckedBy.Nombre} ({LastExistenciasCheck.Value:g})";
@@ -459,10 +459,11 @@ namespace POSCelulares_WPF.Models
 
             if (obj is Articulo objR)
             {
-                // Two articles are equal when the Id matches, or the barcode matches exactly, or
-                // name, brand, model and color all match ignoring case. A null field on the other
-                // object makes that part of the test false.
-                res = objR.Id == Id ||
+                // Two articles are equal when they are the same object, or the Id matches and is
+                // not the unsaved 0, or the barcode matches exactly, or name, brand, model and
+                // color all match ignoring case. A null field on the other object makes that part
+                // of the test false.
+                res = ReferenceEquals(objR, this) || (Id != 0 && objR.Id == Id) ||
                       (objR.Barcode?.Equals(Barcode, StringComparison.Ordinal) ??
                        false) ||
                       ((objR.Nombre?.Equals(Nombre, StringComparison.CurrentCultureIgnoreCase) ??
@@ -479,9 +480,10 @@ namespace POSCelulares_WPF.Models
         }
 
         /// <summary>
-        /// The hash uses only Id.
+        /// Equals can match on the Id, the barcode or the name fields, so no field is shared by
+        /// every pair of equal articles; all articles therefore get the same hash.
         /// </summary>
-        public override int GetHashCode() => Id.GetHashCode();
+        public override int GetHashCode() => 0;
 
         public override void ValidateAllProperties() =>
             _validator.ValidateAllProperties(this);

@@ -486,6 +486,7 @@ namespace POSCelulares_WPF.Models
             Anticipo = _backupCopy.Anticipo;
             NombreCliente = _backupCopy.NombreCliente;
             TelCliente = _backupCopy.TelCliente;
+            TelCliente2 = _backupCopy.TelCliente2;
             Enciende = _backupCopy.Enciende;
             Tapa = _backupCopy.Tapa;
             Chip = _backupCopy.Chip;
@@ -501,12 +502,16 @@ namespace POSCelulares_WPF.Models
             Mojado = _backupCopy.Mojado;
             Contrasena = _backupCopy.Contrasena;
             Observaciones = _backupCopy.Observaciones;
+            NotasInternas = _backupCopy.NotasInternas;
             EmailCliente = _backupCopy.EmailCliente;
+            ComprobanteIngresoUrl = _backupCopy.ComprobanteIngresoUrl;
+            ComprobanteEgresoUrl = _backupCopy.ComprobanteEgresoUrl;
+            ComprobanteFirmadoUrl = _backupCopy.ComprobanteFirmadoUrl;
             Recibio = _backupCopy.Recibio;
             Entrego = _backupCopy.Entrego;
             FechaEntregado = _backupCopy.FechaEntregado;
-            // TelCliente2, NotasInternas, the receipt URLs and the stored id fields are not
-            // restored here.
+            // The stored id fields are not restored here; the Tecnico, Recibio, Entrego and
+            // Cliente setters keep them in step with their objects.
             Cliente = _backupCopy.Cliente;
 
             // End editing

@@ -35,20 +35,20 @@ namespace POSCelulares_WPF.Models
 
 		private void Detalles_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			// Only Add and Remove move subscriptions; Reset, Replace and Move leave handlers as
-			// they were, so a Clear keeps old items attached.
-			if (e.Action == NotifyCollectionChangedAction.Add)
-			{
-				foreach (var item in e.NewItems.Cast<ReabastecimientoDetalle>())
-				{
-					item.PropertyChanged += Item_PropertyChanged;
-				}
-			}
-			else if (e.Action == NotifyCollectionChangedAction.Remove)
+			// Old items lose the handler and new items get it, which covers Add, Remove, Replace
+			// and Move. A Reset (Clear) lists no old items; Item_PropertyChanged detaches those.
+			if (e.OldItems != null)
 			{
 				foreach (var item in e.OldItems.Cast<ReabastecimientoDetalle>())
 				{
 					item.PropertyChanged -= Item_PropertyChanged;
+				}
+			}
+			if (e.NewItems != null)
+			{
+				foreach (var item in e.NewItems.Cast<ReabastecimientoDetalle>())
+				{
+					item.PropertyChanged += Item_PropertyChanged;
 				}
 			}
 			RaisePropertyChangesReabastecimiento();
@@ -133,6 +133,12 @@ namespace POSCelulares_WPF.Models
 
 		private void Item_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
+			// A detail dropped by a Clear is detached here instead of raising the totals.
+			if (!Detalles.Contains((ReabastecimientoDetalle)sender))
+			{
+				((ReabastecimientoDetalle)sender).PropertyChanged -= Item_PropertyChanged;
+				return;
+			}
 			RaisePropertyChangesReabastecimiento();
 		}
 

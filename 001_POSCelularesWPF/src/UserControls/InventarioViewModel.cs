@@ -330,17 +330,20 @@ namespace POSCelulares_WPF.UserControls
                 seleccionableCollection.Clear();
             }
 
-            // Values from the articles are trimmed and merged with the current entries, ignoring
+            // Values from the articles are trimmed (a null value, such as an article with no
+            // supplier, is skipped) and merged with the current entries, ignoring
             // case. The entry met first wins, so with article "azul" and preset "AZUL" the list
             // keeps "azul". firstValue is filtered out here and added back at the top, so it is
             // never duplicated and never sorted. With no articles the method returns early and the
-            // preset entries are left as they are.
+            // preset entries are left as they are. ToList runs the query before the list is
+            // cleared below, so the current entries are still there to merge.
             var sorted = ArticulosCollection
                 .Select(property)
-                .Select(x => x.Trim())
+                .Select(x => x?.Trim())
                 .Union(seleccionableCollection, StringComparer.OrdinalIgnoreCase)
-                .Where(x => x != firstValue)
-                .OrderBy(x => x);
+                .Where(x => x != null && x != firstValue)
+                .OrderBy(x => x)
+                .ToList();
 
             seleccionableCollection.Clear();
 

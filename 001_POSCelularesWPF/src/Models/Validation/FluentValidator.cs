@@ -24,18 +24,20 @@ namespace POSCelulares_WPF.Models.Validation
 
             ValidationResult result = base.Validate(context);
 
-            RaiseErrors(instance, result);
+            RaiseErrors(instance, result, propertyName);
         }
 
         /// <summary>
-        /// The old keys are copied before clearing so that properties whose errors just disappeared
-        /// still get notified and their error display resets.
+        /// Only the errors of what was validated are replaced: every property on a full run, the
+        /// one named property otherwise. The old keys are copied before removing so that
+        /// properties whose errors just disappeared still get notified and their error display
+        /// resets.
         /// </summary>
-        private void RaiseErrors(T instance, ValidationResult result)
+        private void RaiseErrors(T instance, ValidationResult result, string propertyName = null)
         {
-            List<string> propertyNames = new List<string>(instance.Errors.Keys);
+            List<string> propertyNames = propertyName == null ? new List<string>(instance.Errors.Keys) : new List<string> { propertyName };
 
-            instance.Errors.Clear();
+            propertyNames.ForEach(p => instance.Errors.Remove(p));
 
             if (!result.IsValid)
             {
@@ -54,8 +56,9 @@ namespace POSCelulares_WPF.Models.Validation
             // A null name signals a change in object-level errors. Bound views use it to re-read
             // their state.
             instance.RaiseErrorsChanged(null);
-            // Only properties that had errors before get a per-property event here. Newly failing
-            // properties rely on the null event above.
+            // Only the properties listed above (those that had errors before on a full run, the
+            // named one otherwise) get a per-property event here. Newly failing properties rely
+            // on the null event above.
             propertyNames.ForEach(p => instance.RaiseErrorsChanged(p));
         }
     }
