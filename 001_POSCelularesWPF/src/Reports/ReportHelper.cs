@@ -261,9 +261,9 @@ namespace POSCelulares_WPF.Reports
             {
                 PageSetup.GetPageSize(section.PageSetup.PageFormat, out var pageWidth, out var pageHeight);
 
-                // This always uses the portrait height and ignores orientation, so it only gives
-                // the printable height of portrait sections.
-                return pageHeight - section.PageSetup.TopMargin - section.PageSetup.BottomMargin;
+                // GetPageSize returns the portrait dimensions; in landscape the short side is the height.
+                var height = section.PageSetup.Orientation == Orientation.Portrait ? pageHeight : pageWidth;
+                return height - section.PageSetup.TopMargin - section.PageSetup.BottomMargin;
             }
 
             /// <summary>

@@ -15,7 +15,7 @@ namespace POSCelulares_WPF.Reports.Excel
 
         public override async Task Export(string path)
         {
-            var workbook = await CreateReport();
+            using var workbook = await CreateReport();
 
             // Column fitting and saving run off the calling thread.
             await Task.Run(() =>

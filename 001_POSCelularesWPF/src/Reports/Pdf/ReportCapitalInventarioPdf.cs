@@ -140,7 +140,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                 titleRow.Cells[0].AddParagraph(group.Key).Style = "ColumnHeader";
                 // Merging the group title across the row makes the brand or name span all four
                 // columns.
-                titleRow.Cells[0].MergeRight = titleRow.Cells.Count;
+                titleRow.Cells[0].MergeRight = titleRow.Cells.Count - 1;
 
                 // Filas de todos los artículos
                 foreach (var item in group.OrderBy(x => x.NombreCompletoConBarcode))

@@ -100,7 +100,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                         // Restar el descuento ya que los valores en la entrada no están descontados, y así el Total coincide con la suma.
                         ReportData.IngresosBitacora += detalle.PrecioUni.GetValueOrDefault() * detalle.CantArticulo.GetValueOrDefault() - descuentoPorDetalle;
                     }
-                    else if ("venta".Equals(detalle.Tag, StringComparison.OrdinalIgnoreCase))
+                    else if ("venta".Equals(detalle.Tag, StringComparison.OrdinalIgnoreCase) || "LIBRE".Equals(detalle.Tag, StringComparison.OrdinalIgnoreCase))
                     {
                         // Una entrada libre cobrada junto con artículos o folios en una venta.
                         ReportData.IngresosLibre += detalle.PrecioUni.GetValueOrDefault() * detalle.CantArticulo.GetValueOrDefault() - descuentoPorDetalle;

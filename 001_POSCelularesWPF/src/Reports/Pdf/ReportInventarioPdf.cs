@@ -172,9 +172,8 @@ namespace POSCelulares_WPF.Reports.Pdf
                 var grupoRow = table.AddRow();
                 grupoRow.VerticalAlignment = VerticalAlignment.Center;
                 grupoRow.Cells[0].AddParagraph(group.Key).Style = "ColumnHeader";
-                // MergeRight counts the cells to the right, so Cells.Count is one more than the
-                // cells that exist; the shown code relies on MigraDoc to accept it.
-                grupoRow.Cells[0].MergeRight = grupoRow.Cells.Count;
+                // MergeRight counts the cells to the right, so the last one is Cells.Count - 1.
+                grupoRow.Cells[0].MergeRight = grupoRow.Cells.Count - 1;
 
                 // Los detalles: Artículos dentro de ese grupo (suelen ser todos de una misma marca).
                 foreach (var articulo in group.OrderBy(x => mostrarBarcode ? x.NombreCompletoConBarcode : x.NombreCompleto))

@@ -112,7 +112,7 @@ namespace POSCelulares_WPF.Reports.Pdf
 
                 // This row is the group heading, not an item row. Its text is the group key.
                 row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.CustomStyles.ColumnHeader;
-                row.Cells[0].MergeRight = row.Cells.Count;
+                row.Cells[0].MergeRight = row.Cells.Count - 1;
 
                 // Within a group, the lowest stock comes first, and ties are ordered by full name.
                 foreach (var item in group.OrderBy(x => x.Existencias).ThenBy(x => x.NombreCompleto))

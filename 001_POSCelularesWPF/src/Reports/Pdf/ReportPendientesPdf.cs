@@ -141,7 +141,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                 // This row is the group heading. It shows the name of the staff member who
                 // received the jobs.
                 row.Cells[0].AddParagraph(group.Key.Nombre).Style = ReportHelper.CustomStyles.ColumnHeader;
-                row.Cells[0].MergeRight = row.Cells.Count;
+                row.Cells[0].MergeRight = row.Cells.Count - 1;
 
                 // Within each receiver's group, the oldest job comes first.
                 foreach (var item in group.OrderBy(x => x.FechaHora))
@@ -227,7 +227,7 @@ namespace POSCelulares_WPF.Reports.Pdf
                 row.VerticalAlignment = VerticalAlignment.Center;
 
                 row.Cells[0].AddParagraph(group.Key).Style = ReportHelper.CustomStyles.ColumnHeader;
-                row.Cells[0].MergeRight = row.Cells.Count;
+                row.Cells[0].MergeRight = row.Cells.Count - 1;
 
                 // Within a group, the lowest stock comes first, and ties are ordered by full name.
                 foreach (var item in group.OrderBy(x => x.Existencias).ThenBy(x => x.NombreCompleto))

@@ -158,9 +158,8 @@ namespace POSCelulares_WPF.Reports.Pdf
                 groupRow.Cells[0].AddParagraph(detalleGroup.Key)
                     .Style = "ColumnHeader";
 
-                // MergeRight counts the extra cells to the right. Merging Cells.Count (3 or 4)
-                // asks for one more than exists; the last cell index is Count - 1.
-                groupRow.Cells[0].MergeRight = groupRow.Cells.Count;
+                // MergeRight counts the extra cells to the right; the last cell index is Count - 1.
+                groupRow.Cells[0].MergeRight = groupRow.Cells.Count - 1;
 
                 // Items inside a group are sorted by the same text that is printed in the first
                 // column, so the barcode option also changes the order.
