@@ -433,8 +433,14 @@ namespace POSCelulares_WPF.UserControls
 
         private void MenuItemContactarCliente_Click(object sender, RoutedEventArgs e)
         {
-            // Trim is called directly on the value, so this needs a selected order with a non-null
-            // TelCliente.
+            // The menu can open with no selected order, and an order may have no phone number;
+            // either way there is no one to contact.
+            if (ViewModel.SelectedFolioBitacora == null || Misc.NullOrWhitespace(ViewModel.SelectedFolioBitacora.TelCliente))
+            {
+                MainWindow.Notifier.ShowInformation("No hay un teléfono del cliente para contactar.");
+                return;
+            }
+
             var phoneNumber = ViewModel.SelectedFolioBitacora.TelCliente.Trim();
             var defaultPrefix = int.Parse(App.Current.TallerSettings.ReadString("DefaultIndexPrefijoTelefono"));
 

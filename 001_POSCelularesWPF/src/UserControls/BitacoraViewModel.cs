@@ -1345,7 +1345,8 @@ _Impulsado por alrolia.com_";
         {
             if (SelectedFolioBitacora != null)
             {
-                ImprimirNotaServicio(new NotaServicioBitacora(SelectedFolioBitacora), 1);
+                using var notaServicio = new NotaServicioBitacora(SelectedFolioBitacora);
+                ImprimirNotaServicio(notaServicio, 1);
             }
         }
 
@@ -1353,7 +1354,8 @@ _Impulsado por alrolia.com_";
         {
             if (SelectedFolioBitacora != null)
             {
-                ImprimirEtiqueta(new EtiquetaBitacora(SelectedFolioBitacora), 1);
+                using var etiqueta = new EtiquetaBitacora(SelectedFolioBitacora);
+                ImprimirEtiqueta(etiqueta, 1);
             }
         }
 

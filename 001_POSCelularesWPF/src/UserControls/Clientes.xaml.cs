@@ -94,19 +94,27 @@ namespace POSCelulares_WPF.UserControls
         private async void AppBarButtonEdit_Click(object sender, RoutedEventArgs e) {
             var dialog = new ClienteDialog();
 
-            // Changes are kept with EndEdit only after the API update succeeds. An ApiException
-            // rolls the edited fields back with CancelEdit before showing the error.
+            // Changes are kept with EndEdit only after the API update succeeds. A failed
+            // validation or an API error rolls the edited fields back with CancelEdit before
+            // showing the error.
             if (ContentDialogResult.Primary == await dialog.ShowEditAsync(ViewModel.ClienteSeleccionado)) {
                 try {
-                    await this.DoWithBusyWindow(async () => await ViewModel.UpdateCliente());
+                    var guardado = false;
+                    await this.DoWithBusyWindow(async () => guardado = await ViewModel.UpdateCliente());
+
+                    if (!guardado) {
+                        ViewModel.ClienteSeleccionado.CancelEdit();
+                        MainWindow.Notifier.ShowError("No se guardaron los cambios: el cliente tiene datos no válidos.");
+                        return;
+                    }
 
                     MainWindow.Notifier.ShowSuccess("Cambios guardados correctamente");
 
                     ViewModel.ClienteSeleccionado.EndEdit();
-                } catch (ApiException ex) {
+                } catch (Exception ex) {
                     ViewModel.ClienteSeleccionado.CancelEdit();
 
-                    FeedbackWindow.MostrarError(MainWindow, ex);
+                    FeedbackWindow.MostrarError(MainWindow, ex, false);
                 }
             }
         }
@@ -143,12 +151,25 @@ namespace POSCelulares_WPF.UserControls
             if (ContentDialogResult.Primary == await dialog.ShowAsync()) {
                 ViewModel.NuevoCliente = dialog.Cliente;
 
-                await this.DoWithBusyWindow(async () => await ViewModel.SaveNuevoCliente());
+                try {
+                    var registrado = false;
+                    await this.DoWithBusyWindow(async () => registrado = await ViewModel.SaveNuevoCliente());
+
+                    if (!registrado) {
+                        MainWindow.Notifier.ShowError("No se registró el cliente: tiene datos no válidos.");
+                    }
+                } catch (Exception ex) {
+                    FeedbackWindow.MostrarError(MainWindow, ex, false);
+                }
             }
         }
 
         private async void AppBarButtonRefresh_Click(object sender, RoutedEventArgs e) {
-            await this.DoWithBusyWindow(async () => await PrepareAsync());
+            try {
+                await this.DoWithBusyWindow(async () => await PrepareAsync());
+            } catch (Exception ex) {
+                FeedbackWindow.MostrarError(MainWindow, ex, false);
+            }
         }
 
         private void CollectionViewSource_Filter(object sender, FilterEventArgs e) {
@@ -262,10 +283,12 @@ namespace POSCelulares_WPF.UserControls
 
         public async Task LoadClientes() {
             // The same collection instance is cleared and refilled rather than replaced, because
-            // the CollectionViewSource holds this instance.
+            // the CollectionViewSource holds this instance. It is cleared only once the clients
+            // have arrived, so a failed load leaves the list as it was.
+            var clientes = await App.PriveNiaApi.Clientes.GetAll(true);
             ClientesCollection.Clear();
 
-            foreach (var cliente in await App.PriveNiaApi.Clientes.GetAll(true)) {
+            foreach (var cliente in clientes) {
                 ClientesCollection.Add(cliente);
             }
         }
@@ -331,10 +354,20 @@ namespace POSCelulares_WPF.UserControls
         public Task ChangeClienteEstatus(Estatus estatus) {
             // The status is changed only inside the authorized action, after the admin password
             // dialog succeeds. A wrong password shows the error toast and leaves Estatus
-            // untouched.
+            // untouched, and so does a failed validation or API update.
             return Login.DoWithAuthorization(async () => {
-                ClienteSeleccionado.Estatus = estatus;
-                await UpdateCliente();
+                var cliente = ClienteSeleccionado;
+                var estatusAnterior = cliente.Estatus;
+                cliente.Estatus = estatus;
+                try {
+                    if (!await UpdateCliente()) {
+                        cliente.Estatus = estatusAnterior;
+                        MainWindow.Notifier.ShowError("No se pudo cambiar el estatus: el cliente tiene datos no válidos.");
+                    }
+                } catch (Exception ex) {
+                    cliente.Estatus = estatusAnterior;
+                    await _dialogMessagesService.ShowErrorDialog("No se pudo cambiar el estatus", "Detalles: " + ex.Message);
+                }
             }, async () => await _dialogMessagesService.ShowAdminPasswordVerificationDialog(false), () => {
                 MainWindow.Notifier.ShowError("Acceso denegado: contraseña incorrecta.");
             });

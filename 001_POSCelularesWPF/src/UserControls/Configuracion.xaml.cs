@@ -96,10 +96,12 @@ namespace POSCelulares_WPF.UserControls
             get => UserSettings.ReadString("AccentColor");
             set
             {
-                UserSettings.Write("AccentColor", value);
                 // ColorConverter throws on a string that is not a colour, for example "#12345G"; a
-                // valid example is "#FF0078D7".
-                ThemeManager.Current.AccentColor = (Color?)ColorConverter.ConvertFromString(value);
+                // valid example is "#FF0078D7". It runs before the write, so such a string is
+                // never stored.
+                var accentColor = (Color?)ColorConverter.ConvertFromString(value);
+                UserSettings.Write("AccentColor", value);
+                ThemeManager.Current.AccentColor = accentColor;
                 // Only a panel that follows the accent colour has to be recoloured when the accent
                 // changes. "%ACCENT%" is the same marker rbUseAccentColor_Checked writes.
                 if (UserSettings.ReadString("WindowColor") == "%ACCENT%")
@@ -675,10 +677,17 @@ namespace POSCelulares_WPF.UserControls
             
             // Subscription comes after ReadImpresionSettings has set the checkboxes. Otherwise
             // that first load would run the Unchecked handlers and write "None" over stored
-            // printers whose box starts unchecked.
-            SuscribeToEvents();
+            // printers whose box starts unchecked. The cancel handler runs PrepareAsync again, so
+            // the handlers are attached only the first time.
+            if (!_eventsSubscribed)
+            {
+                SuscribeToEvents();
+                _eventsSubscribed = true;
+            }
             return Task.CompletedTask;
         }
+
+        private bool _eventsSubscribed;
 
         private void SuscribeToEvents()
         {
@@ -1017,7 +1026,7 @@ namespace POSCelulares_WPF.UserControls
           var createdUser = await App.PriveNiaApi.Authentication.Register(user);
           // The Add runs only after Register returns, so a failed registration leaves the grid
           // unchanged.
-          UsuariosCollection.Add(user);
+          UsuariosCollection.Add(createdUser);
           return createdUser;
         }
 

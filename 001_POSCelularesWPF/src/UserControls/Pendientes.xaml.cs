@@ -313,7 +313,8 @@ namespace POSCelulares_WPF.UserControls
         private async Task<MailResult> EnviarReporteGlobalPorEmail()
         {
             var emailsString = App.Current.TallerSettings.ReadString("MailReportsTo");
-            var report = GenerarReporteActual();
+            // Always the combined report, whichever tab is selected.
+            var report = GenerarReporteGlobal(new ReportPendientesPdf());
             return await ReportHelper.SendReportToEmailAsync(report, emailsString);
         }
 

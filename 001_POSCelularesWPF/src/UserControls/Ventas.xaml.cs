@@ -182,6 +182,14 @@ public partial class Ventas : UserControl, IMainMenuItem
         catch (Exception ex) when (ex is System.Drawing.Printing.InvalidPrinterException or Win32Exception)
         {
             MessageBox.Show($"Parece que ocurrió un error con la impresora.\nDETALLES: {ex.Message}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            // Printing runs only after RegistrarVenta stored the sale, so the cart is cleared and
+            // the lists refreshed as after a successful charge; charging again would duplicate it.
+            ViewModel.CleanVentaActual();
+            await Misc.DoWithBusyWindow(this, async () =>
+            {
+                await CorteCaja.MainWindow.Inventario.ViewModel.RefreshCollectionAndNodes();
+                await CorteCaja.MainWindow.Clientes.ViewModel.LoadClientes();
+            });
         }
         finally
         {

@@ -253,8 +253,9 @@ namespace POSCelulares_WPF.UserControls
 			}
 			if (fb.Precio == 0m)
 			{
-				// The "No" answer returns false. A true answer, or a dialog closed with null,
-				// skips the folio.
+				// "No" is the primary button and returns true; "Sí, seguro" is the secondary and
+				// returns false. Only that false adds the folio; "No", or a dialog closed with null,
+				// skips it.
 				bool? respuesta = await _dialogMessageService.ShowWarningDialog("¡Atención!", "¿Estás seguro de que quieres agregar este folio con precio $0?", "No", "Sí, seguro");
 				if (respuesta != false)
 				{

@@ -39,6 +39,8 @@ namespace POSCelulares_WPF.UserControls
 
 		public bool CanGoBack { get; set; }
 
+		private bool _syncingSelectedLink;
+
 		public string DisplayName => ViewModel.DisplayName;
 
 		public string Glyph => ViewModel.Glyph;
@@ -93,7 +95,16 @@ namespace POSCelulares_WPF.UserControls
 					// The install prompt appears only when the runtime is missing. Other setup
 					// failures come through the completion event with IsSuccess false.
 					ViewModel.WebViewNotAvailable = true;
-					await AskForWebView2Installation();
+					try
+					{
+						await AskForWebView2Installation();
+					}
+					catch (Exception ex) when (ex is WebException || ex is System.ComponentModel.Win32Exception)
+					{
+						// The download failed or the elevation prompt was declined. The module stays
+						// unavailable instead of the exception leaving this async void handler.
+						MessageBox.Show("No se pudo instalar el motor de ejecución de WebView2.\nDETALLES: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+					}
 				}
 			};
 			webView.Loaded += setup;
@@ -167,15 +178,17 @@ namespace POSCelulares_WPF.UserControls
 		private void CoreWebView2_HistoryChanged(object sender, object e)
 		{
 			MainWindow.CanGoBack = webView.CoreWebView2.CanGoBack;
-			// This picks the first link whose URL starts the current address. Setting
-			// SelectedAppLink to a different link triggers a navigation through
-			// ViewModel_PropertyChanged.
+			// This picks the first link whose URL starts the current address. The flag keeps
+			// ViewModel_PropertyChanged from navigating to that link's root, so the page reached
+			// stays shown.
+			_syncingSelectedLink = true;
 			ViewModel.SelectedAppLink = ViewModel.Links.Find((Link x) => webView.CoreWebView2.Source.StartsWith(x.Url.ToString()));
+			_syncingSelectedLink = false;
 		}
 
 		private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == "SelectedAppLink")
+			if (e.PropertyName == "SelectedAppLink" && !_syncingSelectedLink)
 			{
 				WebViewNavigate();
 			}
