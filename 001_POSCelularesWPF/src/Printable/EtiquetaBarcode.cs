@@ -84,9 +84,9 @@ namespace POSCelulares_WPF.Printable
         {
             var nombreTaller = App.Current.TallerInfo.Nombre;
             var nombreArticulo = _includePrice ? $"{_articulo.Precio:C} | {_articulo.NombreCompleto}" : _articulo.NombreCompleto;
-            var font1 = new Font("Lucida Console", 5, FontStyle.Bold);
-            var font2 = new Font("Consolas", 7, FontStyle.Bold);
-            var brush = new SolidBrush(Color.Black);
+            using var font1 = new Font("Lucida Console", 5, FontStyle.Bold);
+            using var font2 = new Font("Consolas", 7, FontStyle.Bold);
+            using var brush = new SolidBrush(Color.Black);
             // Coordinates are in the Graphics page units; the 38 mm layout uses a 130-wide column,
             // the 58 mm one a 188-wide column.
             var rect1 = new Rectangle(2, 4, 130, 30);
@@ -108,9 +108,9 @@ namespace POSCelulares_WPF.Printable
         {
             var nombreTaller = App.Current.TallerInfo.Nombre;
             var nombreArticulo = _includePrice ? $"{_articulo.Precio:C} | {_articulo.NombreCompleto}" : _articulo.NombreCompleto;
-            var font1 = new Font("Lucida Console", 6, FontStyle.Regular);
-            var font2 = new Font("Consolas", 8, FontStyle.Bold);
-            var brush = new SolidBrush(Color.Black);
+            using var font1 = new Font("Lucida Console", 6, FontStyle.Regular);
+            using var font2 = new Font("Consolas", 8, FontStyle.Bold);
+            using var brush = new SolidBrush(Color.Black);
             var rect1 = new Rectangle(2, 4, 188, 35);
             g.DrawString(nombreTaller, font1, brush, rect1);
             var rect2 = new Rectangle(2, 16, 188, 65);

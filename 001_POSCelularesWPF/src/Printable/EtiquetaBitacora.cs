@@ -76,8 +76,8 @@ namespace POSCelulares_WPF.Printable
             var precio = _datosFolio.Precio;
             var folio = _datosFolio.Folio;
 
-            var font = new Font("Consolas", 7, FontStyle.Regular);
-            var brush = new SolidBrush(Color.Black);
+            using var font = new Font("Consolas", 7, FontStyle.Regular);
+            using var brush = new SolidBrush(Color.Black);
 
             var rect1 = new Rectangle(0, 5, 140, 50);
             var rect2 = new Rectangle(0, 25, 140, 50);
@@ -107,7 +107,7 @@ namespace POSCelulares_WPF.Printable
                 var rect = new Rectangle(0, 0, 135, 100);
                 // With vertical direction, Far line alignment puts the text along the right edge,
                 // centred top to bottom across the 100-high box.
-                var format = new StringFormat(StringFormatFlags.DirectionVertical)
+                using var format = new StringFormat(StringFormatFlags.DirectionVertical)
                 {
                     Alignment = StringAlignment.Center,
                     LineAlignment = StringAlignment.Far
@@ -126,8 +126,8 @@ namespace POSCelulares_WPF.Printable
             var precio = _datosFolio.Precio;
             var folio = _datosFolio.Folio;
 
-            var font = new Font("Consolas", 8, FontStyle.Regular);
-            var brush = new SolidBrush(Color.Black);
+            using var font = new Font("Consolas", 8, FontStyle.Regular);
+            using var brush = new SolidBrush(Color.Black);
 
             var rect1 = new Rectangle(0, 5, 188, 50);
             var rect2 = new Rectangle(0, 25, 188, 50);
@@ -151,7 +151,7 @@ namespace POSCelulares_WPF.Printable
             if (Misc.Contains(_datosFolio.Estado, "GARANTÍA", StringComparison.Ordinal, true))
             {
                 var rect = new Rectangle(0, 0, 188, 100);
-                var format = new StringFormat(StringFormatFlags.DirectionVertical)
+                using var format = new StringFormat(StringFormatFlags.DirectionVertical)
                 {
                     Alignment = StringAlignment.Center,
                     LineAlignment = StringAlignment.Far

@@ -57,8 +57,8 @@ namespace POSCelulares_WPF.Printable
             var borderRight = _datosEtiqueta.RenglonesDerecha;
             string folio = $"#{_folio}";
 
-            var font = new Font("Consolas", 7, FontStyle.Regular);
-            var brush = new SolidBrush(Color.Black);
+            using var font = new Font("Consolas", 7, FontStyle.Regular);
+            using var brush = new SolidBrush(Color.Black);
 
             var rect1 = new Rectangle(0, 5, 140, 50);
             g.DrawString(titulo, font, brush, rect1, PrintablesHelper.StringFormatCenter);

@@ -102,19 +102,20 @@ namespace POSCelulares_WPF.Printable
 
             string textoPieNota = App.Current.TallerSettings.ReadString("TextoPieNota");
 
-            Font fBold12 = new Font("Lucida Console", 10, FontStyle.Bold);
-            Font fRegular10 = new Font("Lucida Console", 9, FontStyle.Regular);
-            Font fBold9 = new Font("Lucida Console", 9, FontStyle.Bold);
-            Font fRegular9 = new Font("Lucida Console", 8, FontStyle.Regular);
-            Font fItalic6 = new Font("Lucida Console", 7, FontStyle.Italic);
-            SolidBrush cBrush = new SolidBrush(Color.Black);
+            using Font fBold12 = new Font("Lucida Console", 10, FontStyle.Bold);
+            using Font fRegular10 = new Font("Lucida Console", 9, FontStyle.Regular);
+            using Font fBold9 = new Font("Lucida Console", 9, FontStyle.Bold);
+            using Font fRegular9 = new Font("Lucida Console", 8, FontStyle.Regular);
+            using Font fItalic6 = new Font("Lucida Console", 7, FontStyle.Italic);
+            using SolidBrush cBrush = new SolidBrush(Color.Black);
 
             // The logo is optional; with no stored image the header starts with the shop name.
             var logoImage = Misc.ToBitmapSource(App.Current.TallerSettings.ReadBlob("LogoTaller"));
             if (logoImage != null)
-                g.DrawImage(logoImage.ToDrawingBitmap(), new Rectangle(10, 7, 400, 130));
+                using (var logo = logoImage.ToDrawingBitmap())
+                    g.DrawImage(logo, new Rectangle(10, 7, 400, 130));
 
-            var stringAlign = new StringFormat {Alignment = StringAlignment.Center};
+            using var stringAlign = new StringFormat {Alignment = StringAlignment.Center};
 
             var tituloTaller = App.Current.TallerInfo.Nombre;
             var direccionTaller = App.Current.TallerInfo.Direccion.ToString();
@@ -232,10 +233,10 @@ namespace POSCelulares_WPF.Printable
 
         private void TrazarNota58mm(Graphics g)
         {
-            Font fBold6 = new Font("Lucida Console", 6, FontStyle.Bold);
-            Font fRegular6 = new Font("Lucida Console", 5, FontStyle.Bold);
-            Font fItalic6 = new Font("Lucida Console", 5, FontStyle.Italic);
-            SolidBrush cBrush = new SolidBrush(Color.Black);
+            using Font fBold6 = new Font("Lucida Console", 6, FontStyle.Bold);
+            using Font fRegular6 = new Font("Lucida Console", 5, FontStyle.Bold);
+            using Font fItalic6 = new Font("Lucida Console", 5, FontStyle.Italic);
+            using SolidBrush cBrush = new SolidBrush(Color.Black);
 
             //Encabezado (datos de reparacion)
             StringFormat stringAlign = PrintablesHelper.StringFormatCenter;
@@ -327,10 +328,10 @@ namespace POSCelulares_WPF.Printable
 
         private void TrazarNota80mm(Graphics g)
         {
-            var fBold7 = new Font("Lucida Console", 7, FontStyle.Bold);
-            var fRegular7 = new Font("Lucida Console", 6, FontStyle.Bold);
-            var fItalic6 = new Font("Lucida Console", 6, FontStyle.Italic);
-            var cBrush = new SolidBrush(Color.Black);
+            using var fBold7 = new Font("Lucida Console", 7, FontStyle.Bold);
+            using var fRegular7 = new Font("Lucida Console", 6, FontStyle.Bold);
+            using var fItalic6 = new Font("Lucida Console", 6, FontStyle.Italic);
+            using var cBrush = new SolidBrush(Color.Black);
 
             //Encabezado (datos de reparacion)
             var stringAlign = PrintablesHelper.StringFormatCenter;

@@ -107,22 +107,23 @@ namespace POSCelulares_WPF.Printable
             var dataNota = _datosFolio;
             var strPieDeNota = App.Current.TallerSettings.ReadString("TextoPieNota");
 
-            var tituloRPTFont = new Font("Lucida Console", 10f, FontStyle.Bold);
-            var servicioFont = new Font("Lucida Console", 9f, FontStyle.Regular);
-            var servicioTituloFont = new Font("Lucida Console", 9f, FontStyle.Bold);
-            var datosFont = new Font("Lucida Console", 8f, FontStyle.Regular);
-            var pieFont = new Font("Lucida Console", 7f, FontStyle.Italic);
-            var negroBrush = new SolidBrush(Color.Black);
+            using var tituloRPTFont = new Font("Lucida Console", 10f, FontStyle.Bold);
+            using var servicioFont = new Font("Lucida Console", 9f, FontStyle.Regular);
+            using var servicioTituloFont = new Font("Lucida Console", 9f, FontStyle.Bold);
+            using var datosFont = new Font("Lucida Console", 8f, FontStyle.Regular);
+            using var pieFont = new Font("Lucida Console", 7f, FontStyle.Italic);
+            using var negroBrush = new SolidBrush(Color.Black);
 
             // The logo is optional. It is drawn only when the stored blob converts to an image,
             // and it is stretched to 400x130 whatever its aspect ratio.
             var bmpSource = App.Current.TallerSettings.ReadBlob("LogoTaller").ToBitmapSource();
             if (bmpSource != null)
-                g.DrawImage(bmpSource.ToDrawingBitmap(), new Rectangle(10, 7, 400, 130));
+                using (var logo = bmpSource.ToDrawingBitmap())
+                    g.DrawImage(logo, new Rectangle(10, 7, 400, 130));
 
             int top = 140;
 
-            var strFormat2 = new StringFormat()
+            using var strFormat2 = new StringFormat()
             {
                 Alignment = StringAlignment.Center
             };
@@ -305,7 +306,7 @@ namespace POSCelulares_WPF.Printable
             }
 
 
-            var escanearFont = new Font("Lucida Console", 8f, FontStyle.Bold);
+            using var escanearFont = new Font("Lucida Console", 8f, FontStyle.Bold);
             var escanearRec = new Rectangle(new System.Drawing.Point(10, top3 + 380), new Size(400, 40));
             g.DrawString("Escanear para consultar el estado de la orden de servicio", escanearFont, negroBrush, escanearRec, strFormat2);
 
@@ -317,7 +318,7 @@ namespace POSCelulares_WPF.Printable
             int returnHeight = ContarRenglones(strPieDeNota) * 11;
 
             //rectangulo
-            g.DrawRectangle(Pens.Black, 5, 5, 410, 460 + returnHeight + 430);
+            g.DrawRectangle(Pens.Black, 5, 5, 410, top3 + returnHeight + 430);
         }
 
         /// <summary>
@@ -326,10 +327,10 @@ namespace POSCelulares_WPF.Printable
         /// </summary>
         private void TrazarNota58mm(Graphics g)
         {
-            var tituloRPTFont = new Font("Lucida Console", 6f, FontStyle.Bold);
-            var servicioFont = new Font("Lucida Console", 5f, FontStyle.Bold);
-            var pieFont = new Font("Lucida Console", 5f, FontStyle.Italic);
-            var negroBrush = new SolidBrush(Color.Black);
+            using var tituloRPTFont = new Font("Lucida Console", 6f, FontStyle.Bold);
+            using var servicioFont = new Font("Lucida Console", 5f, FontStyle.Bold);
+            using var pieFont = new Font("Lucida Console", 5f, FontStyle.Italic);
+            using var negroBrush = new SolidBrush(Color.Black);
             var centerFormat = PrintablesHelper.StringFormatCenter;
 
             // The helper draws the shop header, title, date, folio and staff member, and returns
@@ -463,7 +464,7 @@ namespace POSCelulares_WPF.Printable
             }
 
 
-            var escanearFont = new Font("Lucida Console", 5f, FontStyle.Bold);
+            using var escanearFont = new Font("Lucida Console", 5f, FontStyle.Bold);
             var escanearRec = new Rectangle(new System.Drawing.Point(0, top3 + 210), new Size(188, 30));
             g.DrawString("Escanear para consultar el estado de la orden de servicio", escanearFont, negroBrush, escanearRec, centerFormat);
 
@@ -485,10 +486,10 @@ namespace POSCelulares_WPF.Printable
         /// </summary>
         private void TrazarNota80mm(Graphics g)
         {
-            var tituloRPTFont = new Font("Lucida Console", 7f, FontStyle.Bold);
-            var servicioFont = new Font("Lucida Console", 6f, FontStyle.Bold);
-            var pieFont = new Font("Lucida Console", 6f, FontStyle.Italic);
-            var negroBrush = new SolidBrush(Color.Black);
+            using var tituloRPTFont = new Font("Lucida Console", 7f, FontStyle.Bold);
+            using var servicioFont = new Font("Lucida Console", 6f, FontStyle.Bold);
+            using var pieFont = new Font("Lucida Console", 6f, FontStyle.Italic);
+            using var negroBrush = new SolidBrush(Color.Black);
             var centerFormat = PrintablesHelper.StringFormatCenter;
 
             var top = PrintablesHelper.DrawHeader80mm(g, Titulo, _datosFolio.FechaHora, _datosFolio.Folio, _datosFolio.Recibio);
@@ -614,7 +615,7 @@ namespace POSCelulares_WPF.Printable
             }
 
 
-            var escanearFont = new Font("Lucida Console", 6f, FontStyle.Bold);
+            using var escanearFont = new Font("Lucida Console", 6f, FontStyle.Bold);
             var escanearRec = new Rectangle(new System.Drawing.Point(0, top3 + 280), new Size(280, 30));
             g.DrawString("Escanear para consultar el estado de la orden de servicio", escanearFont, negroBrush, escanearRec, centerFormat);
 

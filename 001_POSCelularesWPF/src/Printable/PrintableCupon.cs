@@ -135,7 +135,8 @@ namespace POSCelulares_WPF.Printable
                 Rectangle imgSize = new Rectangle(2, initPoint.Y, 188, 100);
                 // The image is stretched to 188x100, which is the full 58 mm drawing width,
                 // whatever its own aspect ratio.
-                g.DrawImage(_cupon.Image.ToDrawingBitmap(), imgSize);
+                using (var imagen = _cupon.Image.ToDrawingBitmap())
+                    g.DrawImage(imagen, imgSize);
             }
             // Advances 105 px even when there is no image, so the description always sits at the
             // same offset.
@@ -173,7 +174,8 @@ namespace POSCelulares_WPF.Printable
             {
                 // draw Image
                 Rectangle imgSize = new Rectangle(2, initPoint.Y, 280, 150);
-                g.DrawImage(_cupon.Image.ToDrawingBitmap(), imgSize);
+                using (var imagen = _cupon.Image.ToDrawingBitmap())
+                    g.DrawImage(imagen, imgSize);
             }
             // Advances past the image area even when no image is drawn.
             initPoint.Y += 155;
@@ -199,7 +201,7 @@ namespace POSCelulares_WPF.Printable
                 return 0;
             }
             int res = cadena.Length;
-            for (int i = caracteresEnRenglon; i < cadena.Length; i *= 2)
+            for (int i = caracteresEnRenglon; i < cadena.Length; i += caracteresEnRenglon)
             {
                 if (cadena[i] == ' ') res--;
             }

@@ -111,8 +111,9 @@ namespace POSCelulares_WPF.Printable
             BitmapSource img = App.Current.TallerSettings.ReadBlob("LogoTaller").ToBitmapSource();
             if (img != null)
             {
+                using var logo = img.ToDrawingBitmap();
                 g.DrawImage(
-                    img.ToDrawingBitmap(),
+                    logo,
                     new Rectangle(0, 0, AnchoTotal58mm, 100));
             }
 
@@ -185,12 +186,13 @@ namespace POSCelulares_WPF.Printable
             BitmapSource img = App.Current.TallerSettings.ReadBlob("LogoTaller").ToBitmapSource();
             if (img != null)
             {
+                using var logo = img.ToDrawingBitmap();
                 g.DrawImage(
-                    img.ToDrawingBitmap(),
+                    logo,
                     new Rectangle(0, 0, 188, 100));
             }
 
-            var stringFormat = new StringFormat
+            using var stringFormat = new StringFormat
             {
                 Alignment = StringAlignment.Center
             };
@@ -275,8 +277,9 @@ namespace POSCelulares_WPF.Printable
             BitmapSource img = App.Current.TallerSettings.ReadBlob("LogoTaller").ToBitmapSource();
             if (img != null)
             {
+                using var logo = img.ToDrawingBitmap();
                 g.DrawImage(
-                    img.ToDrawingBitmap(),
+                    logo,
                     new Rectangle(0, 0, AnchoTotal80mm, 150));
             }
 
@@ -344,12 +347,13 @@ namespace POSCelulares_WPF.Printable
             BitmapSource img = App.Current.TallerSettings.ReadBlob("LogoTaller").ToBitmapSource();
             if (img != null)
             {
+                using var logo = img.ToDrawingBitmap();
                 g.DrawImage(
-                    img.ToDrawingBitmap(),
+                    logo,
                     new Rectangle(0, 0, 280, 150));
             }
 
-            var stringFormat = new StringFormat
+            using var stringFormat = new StringFormat
             {
                 Alignment = StringAlignment.Center
             };
@@ -422,7 +426,7 @@ namespace POSCelulares_WPF.Printable
                 fontSize = 5;
                 posicionX = PuntoMedio58mm;
             }
-            Font font = new Font("Lucida Console", fontSize, FontStyle.Regular);
+            using Font font = new Font("Lucida Console", fontSize, FontStyle.Regular);
             g.DrawString("-- Impulsado por proveedor.example --", font, BlackSolidBrush, posicionX, y, StringFormatCenter);
         }
     }

@@ -88,17 +88,17 @@ namespace POSCelulares_WPF.Printable
         /// </summary>
         private void TrazarTicket58mm(Graphics g)
         {
-            var fontHeader = new Font("Courier New", 8, FontStyle.Bold);
-            var fontBold = new Font("Courier New", 7, FontStyle.Bold);
-            var fontNormal = new Font("Courier New", 7, FontStyle.Regular);
-            var fontItalics = new Font("Courier New", 6, FontStyle.Italic);
-            var centered = new StringFormat() { Alignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
-            var alignedLeft = new StringFormat()
+            using var fontHeader = new Font("Courier New", 8, FontStyle.Bold);
+            using var fontBold = new Font("Courier New", 7, FontStyle.Bold);
+            using var fontNormal = new Font("Courier New", 7, FontStyle.Regular);
+            using var fontItalics = new Font("Courier New", 6, FontStyle.Italic);
+            using var centered = new StringFormat() { Alignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+            using var alignedLeft = new StringFormat()
             {
                 Alignment = StringAlignment.Near,
                 FormatFlags = StringFormatFlags.NoClip
             };
-            var alignedRight = new StringFormat()
+            using var alignedRight = new StringFormat()
             {
                 Alignment = StringAlignment.Far
             };
@@ -259,17 +259,17 @@ namespace POSCelulares_WPF.Printable
         /// </summary>
         private void TrazarTicket80mm(Graphics g)
         {
-            var fontHeader = new Font("Courier New", 10, FontStyle.Bold);
-            var fontBold = new Font("Courier New", 8, FontStyle.Bold);
-            var fontNormal = new Font("Courier New", 8, FontStyle.Regular);
-            var fontItalics = new Font("Courier New", 7, FontStyle.Italic);
-            var centered = new StringFormat() { Alignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
-            var alignedLeft = new StringFormat()
+            using var fontHeader = new Font("Courier New", 10, FontStyle.Bold);
+            using var fontBold = new Font("Courier New", 8, FontStyle.Bold);
+            using var fontNormal = new Font("Courier New", 8, FontStyle.Regular);
+            using var fontItalics = new Font("Courier New", 7, FontStyle.Italic);
+            using var centered = new StringFormat() { Alignment = StringAlignment.Center, Trimming = StringTrimming.EllipsisCharacter };
+            using var alignedLeft = new StringFormat()
             {
                 Alignment = StringAlignment.Near,
                 FormatFlags = StringFormatFlags.NoClip
             };
-            var alignedRight = new StringFormat()
+            using var alignedRight = new StringFormat()
             {
                 Alignment = StringAlignment.Far
             };
@@ -330,11 +330,11 @@ namespace POSCelulares_WPF.Printable
                     if (!string.IsNullOrWhiteSpace(detalleAuxiliar.Nota))
                     {
                         var notaItem = $"Nota: {detalleAuxiliar.Nota}";
-                        // Item notes here are limited to 150 wide yet still counted at 32
-                        // characters per line.
+                        // Item notes here are limited to 150 wide, so they are counted at 20
+                        // characters per line (the general note's 38 per 280, scaled).
                         var rectangleNotaItem = new RectangleF(descripcionTicket.X, descripcionTicket.Y, 150, g.DpiY);
                         g.DrawString(notaItem, fontNormal, PrintablesHelper.BlackSolidBrush, rectangleNotaItem, alignedLeft);
-                        cantidadRenglonesPorServicio = ContarRenglones(notaItem, 32);//Considerar 32 norm; 16 cursiva
+                        cantidadRenglonesPorServicio = ContarRenglones(notaItem, 20);
                         descripcionTicket.Y += fontNormal.GetHeight(g) * cantidadRenglonesPorServicio + 5;
                         cantidadAlineadoACentro.Y = descripcionTicket.Y;
                         precioUnitarioAlineadoADerecha.Y = cantidadAlineadoACentro.Y;
@@ -413,7 +413,7 @@ namespace POSCelulares_WPF.Printable
 
         /// <summary>
         /// Estimates how many printed lines a string takes for a given characters-per-line count.
-        /// It checks only indexes caracteresEnRenglon, then double that, and so on. Each space
+        /// It checks only indexes caracteresEnRenglon, then every further multiple of it. Each space
         /// found there is subtracted from the length before dividing. For example, with 40
         /// characters at 16 per line, indexes 16 and 32 are checked. If both are spaces, the result
         /// is ceil(38/16)=3. An empty string gives 0 rows, and cadena must not be null.
@@ -421,7 +421,7 @@ namespace POSCelulares_WPF.Printable
         private int ContarRenglones(string cadena, int caracteresEnRenglon)
         {
             int auxiliar = cadena.Length;
-            for (int i = caracteresEnRenglon; i < cadena.Length; i *= 2)
+            for (int i = caracteresEnRenglon; i < cadena.Length; i += caracteresEnRenglon)
             {
                 if (cadena[i] == ' ')
                 {
